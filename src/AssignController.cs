@@ -3,13 +3,10 @@ using System.Data;
 using System.Collections;
 using Raltafen.Quarofen.DAL;
 using Raltafen.Quarofen.WF.Engine.AssignParser;
-using Raltafen.Quarofen.WF.Engine.Action;
-using Raltafen.Quarofen.WF.Engine.Assignment;
 using Raltafen.Quarofen.WF.Engine.Utility;
 using Raltafen.Quarofen.WF.Engine.Definition;
 using Raltafen.Quarofen.ExceptionManagement;
 using Raltafen.Quarofen.Common;
-using Raltafen.Quarofen.Common.XmlTools;
 
 namespace Raltafen.Quarofen.WF.Engine
 {

@@ -6,7 +6,6 @@ using Raltafen.Quarofen.WF.Engine.Entity;
 using Raltafen.Quarofen.WF.Engine.BLL;
 using Raltafen.Quarofen.DAL;
 using System.Data;
-using Raltafen.Noah.Principle;
 using Raltafen.Quarofen.ScriptEngine;
 
 namespace Raltafen.Quarofen.WF.Engine

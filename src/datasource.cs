@@ -1,11 +1,7 @@
-using System.Runtime.Remoting.Messaging;
 using Raltafen.Quarofen.DAL;
 using Raltafen.Quarofen.DAL.SQL;
-using Raltafen.Quarofen.WF.Engine.Eventing;
-using Raltafen.Quarofen.WF.Engine.Persistence;
 using Raltafen.Quarofen.WF.Engine.Entity;
 using Raltafen.Quarofen.WF.Engine.BLL;
-using Raltafen.Quarofen.WF.Engine.Proxy;
 
 
 namespace Raltafen.Quarofen.WF.Engine

@@ -47,6 +47,18 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
         /// <description> 
         /// 用户自定义分配规则
         /// </description>
-        USER_DEFINE_RULE = 0x100
+        USER_DEFINE_RULE = 0x100,
+        /// <description> 
+        /// 按优先级取前若干人分配
+        /// </description>
+        TP_ASSIGN_RULE = 0x200,
+        /// <description> 
+        /// 按工作量分配
+        /// </description>
+        TW_ASSIGN_RULE = 0x400,
+        /// <description> 
+        /// EM分配规则
+        /// </description>
+        EM_ASSIGN_RULE = 0x800
     }
 }

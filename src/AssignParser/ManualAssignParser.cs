@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
-using Raltafen.Quarofen.WF.Engine.Props;
 using Raltafen.Quarofen.WF.Engine.BLL;
 using Raltafen.Quarofen.WF.Engine.Entity;
 using Raltafen.Quarofen.Common;
-using Raltafen.Quarofen.Common.Xml;
-using Raltafen.Quarofen.WF.Engine.DAL;
 using Raltafen.Quarofen.ScriptEngine;
 using Raltafen.Quarofen.DAL;
 using System.Data;

@@ -3,7 +3,6 @@ using System.Collections;
 using Raltafen.Quarofen.WF.Engine.BLL;
 using Raltafen.Quarofen.DAL;
 using System.Data;
-using Raltafen.Quarofen.Common.Xml;
 
 namespace Raltafen.Quarofen.WF.Engine.AssignParser
 {

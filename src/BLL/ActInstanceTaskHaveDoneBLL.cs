@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Collections;
 using Raltafen.Quarofen.DAL;
 using Raltafen.Quarofen.DAL.SQL;
-using Raltafen.Quarofen.WF.Engine.Interface;
 using Raltafen.Quarofen.WF.Engine.Entity;
 using Raltafen.Quarofen.WF.Engine.Utility;
 

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Data.SqlClient;
 
 using Raltafen.Quarofen.DAL;
-using Raltafen.Quarofen.WF.Engine.Interface;
 using Raltafen.Quarofen.WF.Engine.Entity;
 using Raltafen.Quarofen.WF.Engine.Utility;
 

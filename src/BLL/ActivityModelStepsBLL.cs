@@ -5,7 +5,6 @@ using Raltafen.Quarofen.DAL;
 using System.Data;
 using Raltafen.Quarofen.WF.Engine.Entity;
 using Raltafen.Quarofen.WF.Engine.Utility;
-using Raltafen.Quarofen.WF.Engine.TABLE;
 using Raltafen.Quarofen.Common;
 
 namespace Raltafen.Quarofen.WF.Engine.BLL

@@ -2,12 +2,10 @@ using System;
 using System.Data;
 using System.Collections;
 
-using Raltafen.Noah.Principle;
 using Raltafen.Noah.Privileges;
 using Raltafen.Quarofen.DAL;
 using Raltafen.Quarofen.DAL.SQL;
 using Raltafen.Quarofen.Common;
-using Raltafen.Quarofen.Common.XmlTools;
 using Raltafen.Quarofen.WF.Engine.AssignParser;
 using Raltafen.Quarofen.ScriptEngine;
 using Raltafen.Quarofen.ExceptionManagement;

@@ -1,6 +1,5 @@
 using System;
 using Raltafen.Quarofen.Common;
-using Raltafen.Quarofen.WF.Engine.Collections;
 using Raltafen.Quarofen.WF.Engine.Entity;
 
 namespace Raltafen.Quarofen.WF.Engine.Definition

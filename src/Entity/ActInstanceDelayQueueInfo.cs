@@ -1,8 +1,6 @@
 using System;
 using Raltafen.Quarofen.WF.Engine.Utility;
-using Raltafen.Quarofen.WF.Engine.TABLE;
 using Raltafen.Quarofen.DAL;
-using Raltafen.Noah.Principle;
 namespace Raltafen.Quarofen.WF.Engine.Entity
 {
   /// <summary>

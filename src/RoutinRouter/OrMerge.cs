@@ -6,7 +6,6 @@ using Raltafen.Quarofen.WF.Engine.Utility;
 using Raltafen.Quarofen.WF.Engine.BLL;
 using Raltafen.Quarofen.DAL;
 using Raltafen.Quarofen.DAL.SQL;
-using Raltafen.Quarofen.WF.Engine.Proxy;
 
 namespace Raltafen.Quarofen.WF.Engine.RoutinRouter
 {

@@ -6,7 +6,6 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
     using Raltafen.Quarofen.ScriptEngine;
     using Raltafen.Quarofen.WF.Engine;
     using Raltafen.Quarofen.WF.Engine.BLL;
-    using Raltafen.Quarofen.WF.Engine.Context;
     using Raltafen.Quarofen.WF.Engine.Entity;
     using Raltafen.Quarofen.WF.Engine.EventUtil;
     using Raltafen.Quarofen.WF.Engine.Utility;

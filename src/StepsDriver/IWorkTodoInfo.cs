@@ -1,5 +1,4 @@
 using System;
-using Raltafen.Quarofen.WF.Engine.Executor;
 using Raltafen.Quarofen.WF.Engine.Definition;
 using System.Resources;
 

@@ -1,0 +1,71 @@
+using System;
+
+namespace Raltafen.Quarofen.WF.Engine.Tests
+{
+    /// <summary>
+    /// Definitions written as rows, each under new GUIDs so that tests sharing the database don't meet.
+    /// </summary>
+    public class Seed
+    {
+        public readonly Guid Model = Guid.NewGuid();
+        public readonly Guid Scheme = Guid.NewGuid();
+
+        public static void User(string id, int priority = 0, string leader = null)
+        {
+            Db.Exec("REPLACE INTO Sys_users (user_id, user_name, priority, leader_id) VALUES (@p0, @p0, @p1, @p2)", id, priority, leader);
+        }
+
+        /// <summary>A model and its scheme, with no steps yet.</summary>
+        public Seed(string name = "Linear")
+        {
+            Db.Exec("INSERT INTO ActivityModels (ActivityModelGuid, ActivityModelName, Version, LastModified) VALUES (@p0, @p1, '1', NOW())", Model, name);
+            Db.Exec("INSERT INTO ActSchemeBasic (ActivitySchemeGuid, ActivityModelGuid, SchemeName, AuthorID, CreatedDateTime, LastModifyTime, TaskFormID) " +
+                "VALUES (@p0, @p1, @p2, 'author', NOW(), NOW(), 'FORM')", Scheme, Model, name);
+        }
+
+        /// <summary>A step of the model with its scheme step row.</summary>
+        public Seed Step(int id, string actionName, bool root = false)
+        {
+            Db.Exec("INSERT INTO ActivityModelSteps (ActivityModelGuid, ActivityModelStepId, ActivityModelStepName, ActionName, IsRootStep) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                Model, id, "Step" + id, actionName, root);
+            Db.Exec("INSERT INTO ActSchemeStep (ActivitySchemeGuid, ActivityModelStepId, TaskFormID, TaskFormName) VALUES (@p0, @p1, @p2, @p2)",
+                Scheme, id, "F" + id);
+            return this;
+        }
+
+        public Seed Rel(int parent, int child)
+        {
+            Db.Exec("INSERT INTO ActivityModelStepRel (ActivityModelGuid, ParentStepId, ChildStepId) VALUES (@p0, @p1, @p2)", Model, parent, child);
+            return this;
+        }
+
+        /// <summary>A handler of a step: ObjectType User, Dept, Role, Rela or Runt.</summary>
+        public Seed Transactor(int step, string type, string objectId)
+        {
+            Db.Exec("INSERT INTO ActSchemeStepTransactor (ActivitySchemeGuid, ActivityModelStepId, ID, ObjectType, ObjectID, ObjectName) " +
+                "SELECT @p0, @p1, COUNT(*) + 1, @p2, @p3, @p3 FROM ActSchemeStepTransactor WHERE ActivitySchemeGuid=@p0 AND ActivityModelStepId=@p1",
+                Scheme, step, type, objectId);
+            return this;
+        }
+
+        public Seed Rule(int step, string type, string ruleExp)
+        {
+            Db.Exec("INSERT INTO ActSchemeRuleAssign (ActivitySchemeGuid, ActivityModelStepId, AssignRuleID, AssignRuleType, RuleExp) " +
+                "SELECT @p0, @p1, COUNT(*) + 1, @p2, @p3 FROM ActSchemeRuleAssign WHERE ActivitySchemeGuid=@p0 AND ActivityModelStepId=@p1",
+                Scheme, step, type, ruleExp);
+            return this;
+        }
+
+        /// <summary>Set A: root 1 (u1) → 2 (u2) → 3 StopStep, each handler's task to approve.</summary>
+        public static Seed Linear()
+        {
+            User("u1");
+            User("u2");
+            return new Seed()
+                .Step(1, "OneActionStep", root: true).Step(2, "OneActionStep").Step(3, "StopStep")
+                .Rel(1, 2).Rel(2, 3)
+                .Transactor(1, "User", "u1").Transactor(2, "User", "u2")
+                .Rule(1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+        }
+    }
+}
