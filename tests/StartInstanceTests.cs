@@ -37,5 +37,40 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(1, todo.Rows[0]["TaskType"]);
             Assert.Equal(new[] { "FlowStartup", "StepStartup", "TaskCreated" }, host.Names.Distinct());
         }
+    
+        [Fact]
+        public void CreateInstanceBySchemeAloneFindsTheModel()
+        {
+            Seed seed = Seed.Linear();
+
+            Hashtable res = new RecordingHost().CreateInstance(seed.Scheme, "u1", "REF-2");
+
+            Assert.Equal(seed.Model, res["MODEL_GUID"]);
+            Assert.Equal(1, Db.Count("SELECT COUNT(*) FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND TransactorID='u1' AND TaskState=1", res["INSTANCE_ID"]));
+        }
+
+        [Fact]
+        public void CreateInstanceOfAnUnknownSchemeGivesAnEmptyTableAndWritesNothing()
+        {
+            RecordingHost host = new RecordingHost();
+            int before = Db.Count("SELECT COUNT(*) FROM ActInstanceBasic");
+
+            Hashtable res = host.CreateInstance(Guid.NewGuid(), Guid.NewGuid(), "u1", "REF-3");
+
+            Assert.Empty(res);
+            Assert.Equal(before, Db.Count("SELECT COUNT(*) FROM ActInstanceBasic"));
+            Assert.Empty(host.Events);
+        }
+
+        [Fact]
+        public void GetRootAndGetFirstStepFormIDReadTheRootStep()
+        {
+            Seed seed = Seed.Linear();
+            RecordingHost host = new RecordingHost();
+
+            Assert.Equal(1, host.GetRoot(seed.Model, seed.Scheme).ActivityModelStepId);
+            Assert.Equal("F1", host.GetFirstStepFormID(seed.Scheme));
+            Assert.Equal("", host.GetFirstStepFormID(Guid.NewGuid()));
+        }
     }
 }
