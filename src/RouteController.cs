@@ -80,10 +80,9 @@ namespace Raltafen.Quarofen.WF.Engine
             for(int j = 0; j < nextSteps.Count; j ++)
             {
                 ActivityModelStepsInfo step = nextSteps[j] as ActivityModelStepsInfo;
-                // The empty-step check does not trim, unlike the autostep check below, so
-                // "voidstep" with surrounding spaces falls through and is treated like an ordinary
-                // step.
-                if(step.ActionName.ToLower()=="voidstep") continue;//空节点不可能是处理节点
+                // Only empty and automatic steps are followed on; any other step is a processing
+                // step and stays as the router chose it.
+                if(step.ActionName.Trim().ToLower()!="voidstep" && !step.ActionName.Trim().ToLower().Equals("autostep")) continue;//空节点不可能是处理节点
                 if(step.ActionName.Trim().ToLower().Equals("autostep"))
                 {
                     // Assumes at least one scheme row exists for the automatic step; an empty list

@@ -76,11 +76,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 				ArrayList taskInfoList = ActInstanceTaskTodoList.SelectList(instanceID,taskBatchID,dbTrans);
 				for(int i=0;i<taskInfoList.Count;i++)
 				{
-					// The step is incomplete while any task is in a state other than 2 or -1, or
-					// while the current user still holds a task in the batch.
+					// The step is incomplete while another user's task is in a state other than 2
+					// or -1.
 					if( ((taskInfoList[i] as ActInstanceTaskTodoList).TaskState!=2 
 						&& (taskInfoList[i] as ActInstanceTaskTodoList).TaskState!=-1)
-						|| (taskInfoList[i] as ActInstanceTaskTodoList).TransactorID.Trim().Equals(curUserID) )
+						&& !(taskInfoList[i] as ActInstanceTaskTodoList).TransactorID.Trim().Equals(curUserID) )
 					{
 						return false;
 					}

@@ -236,8 +236,8 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
                         }
                         break;
                     case "mixed":
-                        // GetAllTransactor currently returns an empty list, so in mixed mode every
-                        // user gets approve (1).
+                        // In mixed mode the users named by READ_USER read (0), every other user
+                        // approves (1).
                         ArrayList transList = GetAllTransactor(htBase["READ_USER"].ToString());
 
                         for (int i = 0; i < userList.Count; i++)
@@ -364,7 +364,8 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
         /// <returns>全部办理人</returns>
         private static ArrayList GetAllTransactor(string baseRuleExp)
         {
-            ArrayList al = new ArrayList();
+            // READ_USER names the users who only read, separated by ',' (e.g. READ_USER=u1,u2).
+            ArrayList al = new ArrayList(baseRuleExp.Split(','));
             return al;
         }
 

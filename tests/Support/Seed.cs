@@ -15,6 +15,31 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Db.Exec("REPLACE INTO Sys_users (user_id, user_name, priority, leader_id) VALUES (@p0, @p0, @p1, @p2)", id, priority, leader);
         }
 
+        /// <summary>An organisation of the directory stand-in; the user's first one given is the main one.</summary>
+        public static void Org(string id, string parent = null, bool company = false, params string[] members)
+        {
+            Db.Exec("REPLACE INTO Sys_organize (org_id, org_name, parent_id, is_company) VALUES (@p0, @p0, @p1, @p2)", id, parent, company);
+            foreach (string user in members)
+            {
+                Db.Exec("INSERT INTO Sys_user_organize (user_id, org_id, is_main) SELECT @p0, @p1, COUNT(*) = 0 FROM Sys_user_organize WHERE user_id=@p0", user, id);
+            }
+        }
+
+        public static void Role(string id, params string[] members)
+        {
+            Db.Exec("REPLACE INTO Sys_roles (role_id, role_name) VALUES (@p0, @p0)", id);
+            foreach (string user in members)
+            {
+                Db.Exec("REPLACE INTO Sys_role_users (role_id, user_id) VALUES (@p0, @p1)", id, user);
+            }
+        }
+
+        /// <summary>A name no other test uses.</summary>
+        public static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
         /// <summary>A model and its scheme, with no steps yet.</summary>
         public Seed(string name = "Linear")
         {
