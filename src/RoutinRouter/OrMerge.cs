@@ -202,7 +202,7 @@ namespace Raltafen.Quarofen.WF.Engine.RoutinRouter
                     if (allPreSteps.Count == 0)
                         return true;
                     // Predecessor IDs are joined by commas, e.g. 3, 5 and 8 become "3,5,8", and
-                    // passed as one value to the equality filter.
+                    // passed as one value to the IN filter.
                     string cStr = allPreSteps[0].ToString();
                     for (int j = 1; j < allPreSteps.Count; j++)
                         cStr += "," + allPreSteps[j].ToString();
@@ -211,7 +211,7 @@ namespace Raltafen.Quarofen.WF.Engine.RoutinRouter
                     sdf.SelectFromTable("ViewTaskTodoProp");
                     sdf.AddWhere("ActivityInstanceID", instanceID);
                     sdf.AddWhere("TaskState", (int)1);
-                    sdf.AddWhere("ActivityModelStepId", Comparison.Equal, cStr);
+                    sdf.AddWhere("ActivityModelStepId", Comparison.IN, cStr);
                     int MSum = sdf.ExecuteCount();
                     // In pretreatment the current branch's own open task is still pending, so
                     // exactly one open task means the join is reached; otherwise no open task may

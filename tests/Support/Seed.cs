@@ -81,6 +81,37 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             return this;
         }
 
+        /// <summary>A connector of the model (type 0 branch, 1 merge) and its scheme's routing rule.</summary>
+        public Seed Connector(int id, int type, string preSteps, string nextSteps, string ruleType, string ruleExp = "")
+        {
+            Db.Exec("INSERT INTO ActivityConnector (ActivityModelGuid, ActivityConnectorID, ConnectorType, PreSteps, NextSteps) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                Model, id, type, preSteps, nextSteps);
+            Db.Exec("INSERT INTO ActSchemeRuleRoutin (ActivitySchemeGuid, ActivityConnectorID, RoutinRuleID, RoutinRuleType, RuleExp) VALUES (@p0, @p1, 1, @p2, @p3)",
+                Scheme, id, ruleType, ruleExp);
+            return this;
+        }
+
+        /// <summary>
+        /// Set B: root 1 (u1) branches through connector 10 to 4 (u2) and 5 (u3), which merge through
+        /// connector 11 into 6 (u1), then 3 StopStep.
+        /// </summary>
+        public static Seed Branches(string branchRule, string mergeRule, string branchExp = "")
+        {
+            foreach (string user in new[] { "u1", "u2", "u3" })
+            {
+                User(user);
+            }
+            Seed seed = new Seed("Branches")
+                .Step(1, "OneActionStep", root: true).Step(4, "OneActionStep").Step(5, "OneActionStep").Step(6, "OneActionStep").Step(3, "StopStep")
+                .Rel(1, 4).Rel(1, 5).Rel(4, 6).Rel(5, 6).Rel(6, 3)
+                .Connector(10, 0, "1", "4,5", branchRule, branchExp).Connector(11, 1, "4,5", "6", mergeRule);
+            foreach (var step in new[] { Tuple.Create(1, "u1"), Tuple.Create(4, "u2"), Tuple.Create(5, "u3"), Tuple.Create(6, "u1") })
+            {
+                seed.Transactor(step.Item1, "User", step.Item2).Rule(step.Item1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+            }
+            return seed;
+        }
+
         /// <summary>Set A: root 1 (u1) → 2 (u2) → 3 StopStep, each handler's task to approve.</summary>
         public static Seed Linear()
         {
