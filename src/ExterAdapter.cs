@@ -30,13 +30,14 @@ namespace Raltafen.Quarofen.WF.Engine
 			request.ContentType = "application/x-www-form-urlencoded";//'设置ContentType
 			request.ContentLength = postBytes.Length;
 
-			// Errors while writing are swallowed, and the response is never read, so the caller
-			// gets no sign of failure or of the page's reply.
+			// Errors while sending are swallowed, and the page's reply is not read, so the caller
+			// gets no sign of failure or of the reply.
 			try
 			{
 				Stream requestStream = request.GetRequestStream();//实例化流对象
 				requestStream.Write(postBytes,0,postBytes.Length); //写入参数
 				requestStream.Close();//关闭流
+				request.GetResponse().Close();//请求在取响应时才发出
 			}
 			catch
 			{

@@ -41,5 +41,173 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.NotEqual(DBNull.Value, basic["CompleteTime"]);
             Assert.Contains("FlowFinish", host.Names);
         }
+    
+        private static int Start(Seed seed, RecordingHost host, string initiator = "u1")
+        {
+            int inst = (int)host.CreateInstance(seed.Model, seed.Scheme, initiator, "REF")["INSTANCE_ID"];
+            host.Events.Clear();
+            return inst;
+        }
+
+        private static void Submit(RecordingHost host, int inst, int batch, string user, string formXml = "", params string[] appointSteps)
+        {
+            host.Submit(inst, batch, OpenTask(inst, batch, user), new ArrayList(appointSteps), new ArrayList(), user, "REF", formXml);
+        }
+
+        /// <summary>Each batch of the instance as its step id, in order.</summary>
+        private static int[] BatchSteps(int inst)
+        {
+            return Db.Rows("SELECT ActivityModelStepId FROM ActInstanceTaskBatch WHERE ActivityInstanceID=@p0 ORDER BY ActivityTaskBatchID", inst)
+                .Rows.Cast<DataRow>().Select(r => (int)r[0]).ToArray();
+        }
+
+        private static int BatchOf(int inst, int step)
+        {
+            return Convert.ToInt32(Db.Scalar("SELECT MAX(ActivityTaskBatchID) FROM ActInstanceTaskBatch WHERE ActivityInstanceID=@p0 AND ActivityModelStepId=@p1", inst, step));
+        }
+
+        [Fact]
+        public void AnAndStepIsCompleteOnlyAfterEveryHandlerSubmits()
+        {
+            Seed seed = Seed.Linear().Transactor(2, "User", "u3").Rule(2, "AND_ASSIGN_RULE", "");
+            RecordingHost host = new RecordingHost();
+            int inst = Start(seed, host);
+            Submit(host, inst, 1, "u1");
+
+            Submit(host, inst, 2, "u2");
+
+            Assert.Equal(new[] { 1, 2 }, BatchSteps(inst));
+            Assert.False(host.IsNextEnable(seed.Model, seed.Scheme, 2, inst, 2, "u2"));
+            Assert.Equal(0, host.GetDirection(seed.Scheme, 2, inst, 2, "u2"));
+            Assert.True(host.IsNextEnable(seed.Model, seed.Scheme, 2, inst, 2, "u3"));
+            Submit(host, inst, 2, "u3");
+            Assert.Equal(3, Db.Scalar("SELECT CurState FROM ActInstanceBasic WHERE ActivityInstanceID=@p0", inst));
+        }
+
+        [Fact]
+        public void SubmittingAnUnknownBatchChangesNothing()
+        {
+            Seed seed = Seed.Linear();
+            RecordingHost host = new RecordingHost();
+            int inst = Start(seed, host);
+
+            host.Submit(inst, 9, 1, new ArrayList(), new ArrayList(), "u1", "REF", "");
+
+            Assert.Equal(new[] { 1 }, BatchSteps(inst));
+            Assert.Equal(1, OpenTask(inst, 1, "u1"));
+            Assert.Empty(host.Events);
+        }
+
+        [Fact]
+        public void AMultiActionStepOpensItsTasksWithoutTaskCreated()
+        {
+            Seed seed = new Seed().Step(1, "OneActionStep", root: true).Step(2, "MultiActionStep").Step(3, "StopStep").Rel(1, 2).Rel(2, 3)
+                .Transactor(1, "User", "u1").Transactor(2, "User", "u2").Transactor(2, "User", "u3")
+                .Rule(1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+            RecordingHost host = new RecordingHost();
+            int inst = Start(seed, host);
+
+            Submit(host, inst, 1, "u1");
+
+            Assert.Equal(2, Db.Count("SELECT COUNT(*) FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=2 AND TaskState=1", inst));
+            Assert.Contains("StepStartup", host.Names);
+            Assert.DoesNotContain("TaskCreated", host.Names);
+        }
+
+        [Fact]
+        public void AVoidStepIsPassedThrough()
+        {
+            Seed seed = new Seed().Step(1, "OneActionStep", root: true).Step(7, "VoidStep").Step(2, "OneActionStep").Step(3, "StopStep")
+                .Rel(1, 7).Rel(7, 2).Rel(2, 3).Transactor(1, "User", "u1").Transactor(2, "User", "u2")
+                .Rule(1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+            RecordingHost host = new RecordingHost();
+            int inst = Start(seed, host);
+
+            Submit(host, inst, 1, "u1");
+
+            Assert.Equal(new[] { 1, 2 }, BatchSteps(inst));
+            Assert.Equal("2", Db.Scalar("SELECT CurStep FROM ActInstanceBasic WHERE ActivityInstanceID=@p0", inst));
+        }
+
+        [Fact]
+        public void AnAutoStepPostsItsParametersAndCustomHandlersPostTheirs()
+        {
+            using (Listener page = new Listener())
+            {
+                Seed seed = new Seed().Step(1, "OneActionStep", root: true).Step(8, "AutoStep").Step(2, "OneActionStep").Step(3, "StopStep")
+                    .Rel(1, 8).Rel(8, 2).Rel(2, 3).Transactor(1, "User", "u1").Transactor(2, "User", "u2")
+                    .Rule(1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+                Db.Exec("INSERT INTO ActSchemeStepAuto (ActivitySchemeGuid, ActivityModelStepId, InvokeType, InvokeAddress, IsVisible) VALUES (@p0, 8, 'ASPX', @p1, 0)", seed.Scheme, page.Url + "auto");
+                Db.Exec("INSERT INTO ActSchemeStepAutoParam (ActivitySchemeGuid, ActivityModelStepId, KeyName, ValueType, ValueExp) VALUES (@p0, 8, 'inst', 'string', 'instanceId')", seed.Scheme);
+                Db.Exec("INSERT INTO ActSchemeStepCHdl (ActivitySchemeGuid, ActivityModelStepId, EventType, InvokeType, InvokeAddress) VALUES (@p0, 1, 'ExeAfter', 'ASPX', @p1), (@p0, 2, 'ExeBefore', 'ASPX', @p2)",
+                    seed.Scheme, page.Url + "after", page.Url + "before");
+                Db.Exec("INSERT INTO ActSchemeStepCHdlParam (ActivitySchemeGuid, ActivityModelStepId, EventType, KeyName, ValueType, ValueExp) VALUES (@p0, 1, 'ExeAfter', 'who', 'string', 'userId + \":\" + form.amount'), (@p0, 2, 'ExeBefore', 'n', 'number', '1 + 1')", seed.Scheme);
+                RecordingHost host = new RecordingHost();
+                int inst = Start(seed, host);
+
+                Submit(host, inst, 1, "u1", "<form><amount>7</amount></form>");
+
+                Assert.Equal(new[] { "/after?who=u1:7", "/auto?inst=" + inst, "/before?n=2" }, page.Received.OrderBy(r => r));
+                Assert.Equal(1, OpenTask(inst, BatchOf(inst, 2), "u2"));
+            }
+        }
+
+        [Fact]
+        public void AnAndBranchOpensEveryBranchAndAnAndMergeWaitsForThemAll()
+        {
+            Seed seed = Seed.Branches("AND_BRANCH", "AND_MERGE");
+            RecordingHost host = new RecordingHost();
+            int inst = Start(seed, host);
+
+            Submit(host, inst, 1, "u1");
+            Assert.Equal(new[] { 1, 4, 5 }, BatchSteps(inst));
+            Assert.False(host.IsNextEnable(seed.Model, seed.Scheme, 4, inst, BatchOf(inst, 4), "u2"));
+            Submit(host, inst, BatchOf(inst, 4), "u2");
+            Assert.Equal(new[] { 1, 4, 5 }, BatchSteps(inst));
+
+            Assert.True(host.IsNextEnable(seed.Model, seed.Scheme, 5, inst, BatchOf(inst, 5), "u3"));
+            Submit(host, inst, BatchOf(inst, 5), "u3");
+            Assert.Equal(new[] { 1, 4, 5, 6 }, BatchSteps(inst));
+        }
+
+        [Fact]
+        public void AnOrMergeOpensTheMergedStepWhenEveryOpenBranchIsSubmitted()
+        {
+            Seed seed = Seed.Branches("AND_BRANCH", "OR_MERGE");
+            RecordingHost host = new RecordingHost();
+            int inst = Start(seed, host);
+            Submit(host, inst, 1, "u1");
+
+            Submit(host, inst, BatchOf(inst, 4), "u2");
+            Assert.Equal(new[] { 1, 4, 5 }, BatchSteps(inst));
+            Submit(host, inst, BatchOf(inst, 5), "u3");
+
+            Assert.Equal(new[] { 1, 4, 5, 6 }, BatchSteps(inst));
+        }
+
+        [Fact]
+        public void AManualBranchOpensTheAppointedStep()
+        {
+            Seed seed = Seed.Branches("OR_BRANCH", "OR_MERGE", "ACTIVE_TYPE=manual");
+            RecordingHost host = new RecordingHost();
+            int inst = Start(seed, host);
+
+            Submit(host, inst, 1, "u1", "", "5");
+
+            Assert.Equal(new[] { 1, 5 }, BatchSteps(inst));
+        }
+
+        [Fact]
+        public void AScriptBranchOpensTheStepTheFormChooses()
+        {
+            Seed seed = Seed.Branches("OR_BRANCH", "OR_MERGE", "ACTIVE_TYPE=script");
+            Db.Exec("INSERT INTO ActSchemeCustomRule (ActivitySchemeGuid, ActivityConnectorID, NextStepId, RuleExp) VALUES (@p0, 10, 4, 'form.amount > 100'), (@p0, 10, 5, 'form.amount <= 100')", seed.Scheme);
+            RecordingHost host = new RecordingHost();
+            int inst = Start(seed, host);
+
+            Submit(host, inst, 1, "u1", "<form><amount>150</amount></form>");
+
+            Assert.Equal(new[] { 1, 4 }, BatchSteps(inst));
+        }
     }
 }

@@ -39,14 +39,14 @@ namespace Raltafen.Quarofen.ScriptEngine
             return Return(value.IsNull() || value.IsUndefined() ? null : value.ToObject());
         }
 
-        /// <summary>Works out a value: a "string" is taken as it stands, any other type is run.</summary>
+        /// <summary>Works out an expression; with valueType "string" its value comes back as text.</summary>
         public struHostReturn ExpressionRun(string valueType, string valueExp)
         {
+            JsValue value = Run(valueExp);
             if ("string".Equals(valueType, StringComparison.OrdinalIgnoreCase))
             {
-                return Return(valueExp);
+                return Return(value.IsNull() || value.IsUndefined() ? "" : value.ToString());
             }
-            JsValue value = Run(valueExp);
             return Return(value.IsNull() || value.IsUndefined() ? null : value.ToObject());
         }
 
