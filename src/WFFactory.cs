@@ -54,9 +54,9 @@ namespace Raltafen.Quarofen.WF.Engine
 		/// <returns></returns>
 		public override AssignParser.IAssignParser CreateAssignor(System.Collections.ArrayList ruleType)
 		{
-			// Recognised rule names are OR-ed onto this starting value; unknown names are skipped
-			// silently.
-			AssignParser.EAssignType assignArtifact = AssignParser.EAssignType.BASE_ASSIGN_RULE;
+			// Recognised rule names are OR-ed onto an empty value (the list holds no base rule);
+			// unknown names are skipped silently.
+			AssignParser.EAssignType assignArtifact = 0;
 			for(int i = 0 ; i < ruleType.Count ; i++)
 			{
                 // A null element in ruleType throws on ToString; an empty list leaves the starting

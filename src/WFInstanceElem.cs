@@ -600,6 +600,7 @@ namespace Raltafen.Quarofen.WF.Engine
         {
             try
             {
+                IList pendings = ActInstanceTaskTodoListBLL.SelectByBatchIdAndTaskState(this.priInstanceID, this.priTaskBatchID, (int)WFEnums.WFTaskState.Pending);
                 IUpdateDataSourceFace sql = new UpdateSQL("ActInstanceTaskTodoList");
                 sql.DataBaseAlias = DataSource.DS_INSTANCE;
                 sql.AddWhere("ActivityInstanceID", this.priInstanceID);
@@ -608,8 +609,11 @@ namespace Raltafen.Quarofen.WF.Engine
                 sql.AddFieldValue("TaskState", (int)WFEnums.WFTaskState.Accepted);
                 sql.ExecuteNonQuery();
 
-                TaskEventArgs e = new TaskEventArgs(priInstanceID, priTaskBatchID, (int)WFEnums.WFTaskOp.Pending); 
-                OnTaskPending(e);
+                foreach (ActInstanceTaskTodoListInfo pending in pendings)
+                {
+                    TaskEventArgs e = new TaskEventArgs(priInstanceID, priTaskBatchID, pending.ActivityTaskID); 
+                    OnTaskPending(e);
+                }
             }
             catch (Exception ex)
             {

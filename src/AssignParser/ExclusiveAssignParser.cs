@@ -115,14 +115,14 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 ArrayList result = ActInstanceTaskTodoList.SelectList(instanceID, taskBatchID, trans);
                 for (int i = 0; i < result.Count; i++)
                 {
-                    // The step counts as unfinished as soon as another handler's task in this
-                    // batch is in state 2, 0 or -1. Tasks held by the current user are ignored, so
-                    // a lone handler finishes the step by acting.
-                    if ((((ActInstanceTaskTodoList)result[i]).TaskState == 2
-                              ||
-                              ((ActInstanceTaskTodoList)result[i]).TaskState == 0
-                              ||
-                              ((ActInstanceTaskTodoList)result[i]).TaskState == -1)
+                    // The step counts as unfinished while another handler's task in this batch
+                    // is in a state other than 2, 0 or -1. Tasks held by the current user are
+                    // ignored, so the handler who claimed the task finishes the step by acting.
+                    if ((((ActInstanceTaskTodoList)result[i]).TaskState != 2
+                              &&
+                              ((ActInstanceTaskTodoList)result[i]).TaskState != 0
+                              &&
+                              ((ActInstanceTaskTodoList)result[i]).TaskState != -1)
                              &&
                              (!((ActInstanceTaskTodoList)result[i]).TransactorID.Trim().Equals(curUserID)))
                     {

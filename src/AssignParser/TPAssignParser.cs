@@ -44,7 +44,7 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 {
                     if ((rules[i] as ActSchemeRuleAssign).AssignRuleType.Trim().ToUpper().Equals("BASE_ASSIGN_RULE"))
                         baseRuleExp = (rules[i] as ActSchemeRuleAssign).RuleExp;
-                    if ((rules[i] as ActSchemeRuleAssign).AssignRuleType.Trim().ToUpper().Equals("THRESHOLD_ASSIGN_RULE"))
+                    if ((rules[i] as ActSchemeRuleAssign).AssignRuleType.Trim().ToUpper().Equals("TP_ASSIGN_RULE"))
                         thresholdRuleExp = (rules[i] as ActSchemeRuleAssign).RuleExp;
                 }
 
@@ -67,8 +67,8 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                     userParams.Add(cSqlHelper.NewSqlParameter(paramName, (userList[i] as Hashtable)["USER_ID"].ToString()));
                 }
 
-                // Throws, and so returns null, if the threshold rule has no THRESHOLD_TYPE or
-                // THRESHOLD_VALUE.
+                // The TP rule's own expression holds THRESHOLD_TYPE and THRESHOLD_VALUE; without
+                // them this throws, and so returns null.
                 Hashtable thresholdRule = RuleParseTools.ParseRuleExp(thresholdRuleExp);
 
                 string thresholdType = thresholdRule["THRESHOLD_TYPE"].ToString();//阈值类型
@@ -168,8 +168,8 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 {
                     string ruleType = (rules[i] as ActSchemeRuleAssign).AssignRuleType.Trim().ToUpper();
 
-                    // Only the first threshold rule with a known type decides the result.
-                    if (ruleType.Equals("THRESHOLD_ASSIGN_RULE"))
+                    // Only the first TP rule with a known threshold type decides the result.
+                    if (ruleType.Equals("TP_ASSIGN_RULE"))
                     {
                         string ruleExp = (rules[i] as ActSchemeRuleAssign).RuleExp;
 

@@ -46,7 +46,7 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 					assignRule=(schemeRuleList[i] as ActSchemeRuleAssign).AssignRuleType.Trim().ToUpper();
 					if(assignRule.Equals("BASE_ASSIGN_RULE"))
 						baseRuleExp=(schemeRuleList[i] as ActSchemeRuleAssign).RuleExp;
-					else if(assignRule.Equals("THRESHOLD_ASSIGN_RULE"))
+					else if(assignRule.Equals("TW_ASSIGN_RULE"))
 						thresholdRuleExp=(schemeRuleList[i] as ActSchemeRuleAssign).RuleExp;
 				}
 
@@ -237,7 +237,7 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 				for(int i=0;i<schemeRuleList.Count;i++)
 				{
 					string assignRule=(schemeRuleList[i] as ActSchemeRuleAssign).AssignRuleType.Trim().ToUpper();
-					if(assignRule.Equals("THRESHOLD_ASSIGN_RULE"))
+					if(assignRule.Equals("TW_ASSIGN_RULE"))
 					{
 						string thresholdRuleExp=(schemeRuleList[i] as ActSchemeRuleAssign).RuleExp;
 

@@ -1,7 +1,7 @@
 namespace Raltafen.Quarofen.WF.Engine.Common
 {
 	/// <summary>
-	/// 任务状态与任务操作。值与写入 ActInstanceTaskTodoList.TaskState 的代码一致：
+	/// 任务状态。值与写入 ActInstanceTaskTodoList.TaskState 的代码一致：
 	/// 0 挂起，1 待办，2 已办，-1 退回。
 	/// </summary>
 	public class WFEnums
@@ -16,11 +16,6 @@ namespace Raltafen.Quarofen.WF.Engine.Common
 			// 写入 ActInstanceTaskHaveDone.TaskState
 			Completed = 2,
 			BackSend = -1
-		}
-
-		public enum WFTaskOp
-		{
-			Pending = 0
 		}
 	}
 
