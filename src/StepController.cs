@@ -199,6 +199,8 @@ namespace Raltafen.Quarofen.WF.Engine
 				step.StepStartup += this.StepStartupEvent;
 				step.TaskCreated += this.TaskCreatedEvent;
 				step.TaskRemoved += this.TaskRemovedEvent;
+				// The host's timer decides the due times of the tasks sent back, as on start.
+				step.Timer = timer;
 				// Returns the batch ID on success, 0 on failure and -1 as described in the
 				// summary; an exception also gives 0.
 				return step.RollBackToStep(modelStepId,sourceRefenceID,curUserID,"");
