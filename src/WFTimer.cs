@@ -60,9 +60,7 @@ namespace Raltafen.Quarofen.WF.Engine
 					switch(unit)
 					{
 						case "月":
-							// Months are added to the 1900 sentinel, not to the current time, so 2
-							// months gives 1900-03-01.
-							dt=dt.AddMonths(Convert.ToInt32(length)) ; 
+							dt=System.DateTime.Now.AddMonths(Convert.ToInt32(length)) ; 
 							break;
 						case "天":
 							dt=cCalendarParameter.AddDays(length);  

@@ -170,7 +170,7 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
 				insertSQL.DataBaseAlias = DataSource.DS_INSTANCE;
 				insertSQL.AddFieldValue("ActivityInstanceID", activityInstanceID);
 				insertSQL.AddFieldValue("ActivityTaskBatchID", activityTaskBatchID);
-				insertSQL.AddFieldValue("Delay", maxDelayID);
+				insertSQL.AddFieldValue("DelayID", maxDelayID);
 				// Local server time, the same clock StopDelay writes.
 				insertSQL.AddFieldValue("StartTime", DateTime.Now);
 				insertSQL.ExecuteNonQuery();
