@@ -84,6 +84,8 @@ namespace Raltafen.Quarofen.WF.Engine
 				step.SubflowStartup += this.SubflowStartupEvent;
 				step.SubflowCall += this.SubflowCallEvent;
 				step.SubflowCallback += this.SubflowCallbackEvent;
+				step.TaskCreated += this.TaskCreatedEvent;
+				step.TaskRemoved += this.TaskRemovedEvent;
 				
 				return step.StartupStep(modelStep.ActivityModelStepId, bornList);
 			}

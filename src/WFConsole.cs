@@ -194,9 +194,9 @@ namespace Raltafen.Quarofen.WF.Engine
                 int taskId = 0;
                 int taskType = 0;
                 int taskState = 0;
-                // Tasks for the initiator are set to state 1 and every other task to state 2. If
-                // several tasks belong to the initiator, the last one's id is reported; if none
-                // do, taskId stays 0 in the events below.
+                // Tasks for the initiator are set to state 1 and, when there is an initiator,
+                // every other task to state 2. If several tasks belong to the initiator, the last
+                // one's id is reported; if none do, taskId stays 0 in the events below.
                 for (int i = 0; i < tasks.Count; i++)
                 {
                     // A task row without USER_ID throws here and is handled by the catch below.
@@ -207,7 +207,7 @@ namespace Raltafen.Quarofen.WF.Engine
                         taskState = int.Parse((tasks[i] as Hashtable)["TASK_STAT"].ToString());
                         ActInstanceTaskTodoListBLL.UpdateTaskStateByTaskID(instanceID, instanceStepID, taskId, 1);
                     }
-                    else
+                    else if (initiator.Length != 0)
                     {
                         ActInstanceTaskTodoListBLL.UpdateTaskStateByTaskID(instanceID, instanceStepID, (int)(tasks[i] as Hashtable)["TASK_ID"], 2);
                     }

@@ -398,7 +398,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 
 							ActInstanceTaskTodoList.Add(priInstanceID,
 								taskBatchID,
-								(int)ActTaskState.Todo,
+								1,
 								"0",
 								0,
 								DateTime.Now, 
@@ -411,7 +411,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 						{
 							ActInstanceTaskTodoList.Add(priInstanceID,
 								taskBatchID,
-								(int)ActTaskState.Todo,
+								1,
 								"0",
 								0,
 								DateTime.Now, 

@@ -178,6 +178,8 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 								wFConsole.FlowStartup += FlowStartup;//因下面的语句就引发流程启动事件而添加
                                 wFConsole.StepStartup  += StepStartup;//因下面的语句就引发流程启动事件而添加
                                 wFConsole.StepStartup += new StepStartupEventHandler(contexStepTransitData.OnStepStartup);//注册步骤启动事件制造子流程时要创建数据
+								wFConsole.TaskCreated += TaskCreated;
+								wFConsole.TaskRemoved += TaskRemoved;
 								// The generated code becomes the child's instance data and is also
 								// handed on through the SubflowStartup event.
 								WFInstanceDriver actInstance = wFConsole.CreateInstance("", instanceData);//创建新流程
