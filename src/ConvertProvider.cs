@@ -145,6 +145,7 @@ namespace Raltafen.Quarofen.WF.Engine
             this.Add("ViewSchemeVisitor".ToUpper(), new ViewSchemeVisitor());
             this.Add("ActSchemeAgent".ToUpper(), new Entity.ActSchemeAgentData());
             this.Add("ActInstanceCommission".ToUpper(), new Entity.ActInstanceCommissionData());  
+            this.Add("ActSchemeRuleWaiting".ToUpper(), new ActSchemeRuleWaiting());
         }
 		#endregion
 		#region 公共方法

@@ -15,22 +15,22 @@ namespace Raltafen.Quarofen.WF.Engine
 		} // constructor
 
 		/// <summary>
-		/// The insert, update, delete and select-all statements are held as empty verbatim strings
-		/// here, so the methods that run them send whatever text these fields hold at that point.
+		/// The insert, update, delete and select-all statements; the first four bind the
+		/// parameters their methods pass by name.
 		/// </summary>
 		private static string SqlActivityModelStepsInsert = 
-			@"";
+			@"INSERT INTO ActivityModelSteps(ActivityModelGuid,ActivityModelStepId,ActivityModelStepName,ActionName,ActivityModelStepDescription,ActionTypeId,DefaultActivationMessage,IsActivationMessageImmutable,IsRootStep) VALUES(@ActivityModelGuid,@ActivityModelStepId,@ActivityModelStepName,@ActionName,@ActivityModelStepDescription,@ActionTypeId,@DefaultActivationMessage,@IsActivationMessageImmutable,@IsRootStep)";
 
 		private static string SqlActivityModelStepsUpdate = 
-			@"";
+			@"UPDATE ActivityModelSteps SET ActivityModelStepName=@ActivityModelStepName,ActionName=@ActionName,ActivityModelStepDescription=@ActivityModelStepDescription,ActionTypeId=@ActionTypeId,DefaultActivationMessage=@DefaultActivationMessage,IsActivationMessageImmutable=@IsActivationMessageImmutable,IsRootStep=@IsRootStep WHERE ActivityModelGuid=@ActivityModelGuid AND ActivityModelStepId=@ActivityModelStepId";
 
 		private static string SqlActivityModelStepsDelete = 
-			@"";
+			@"DELETE FROM ActivityModelSteps WHERE ActivityModelGuid=@ActivityModelGuid AND ActivityModelStepId=@ActivityModelStepId";
 
 		private static string SqlDeleteAllByActivityModelGuid = 
-			@"";
+			@"DELETE FROM ActivityModelSteps WHERE ActivityModelGuid=@ActivityModelGuid";
 		private static string SqlActivityModelStepsSelectAll =
-              @"";
+              @"SELECT ActivityModelGuid,ActivityModelStepId,ActivityModelStepName,ActionName,ActivityModelStepDescription,ActionTypeId,DefaultActivationMessage,IsActivationMessageImmutable,IsRootStep FROM ActivityModelSteps";
 
 		// ---------------------------------------------------------------------
 

@@ -115,9 +115,8 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 				queryItemsNext.SelectFromTable("ActivityModelSteps");
 				queryItemsNext.SelectColumn("ActivityModelStepId");
 				queryItemsNext.AddWhere("ActivityModelGuid", modelGuid);
-				// Only the first relation row is followed, so for a step with several parents only
-				// one branch is walked.
-				queryItemsNext.AddWhere("ActivityModelStepId", Comparison.Equal, ds.Tables[0].Rows[0][0]);
+				// Every relation row is followed, so a step with several parents walks each branch.
+				queryItemsNext.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds.Tables[0].Select(), r => r[0].ToString())));
 				DataSet dsNext = queryItemsNext.ExecuteDataSet();
 
 				foreach (DataRow dr in dsNext.Tables[0].Rows)
@@ -178,8 +177,8 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 				queryItemsNext.SelectFromTable("ActivityModelSteps");
 				queryItemsNext.SelectColumn("ActivityModelStepId");
 				queryItemsNext.AddWhere("ActivityModelGuid", modelGuid);
-				// As in GetPrev, only the first child row is followed.
-				queryItemsNext.AddWhere("ActivityModelStepId", Comparison.Equal, ds.Tables[0].Rows[0][0]);
+				// As in GetPrev, every child row is followed.
+				queryItemsNext.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds.Tables[0].Select(), r => r[0].ToString())));
 				DataSet dsNext = queryItemsNext.ExecuteDataSet();
 
 				foreach (DataRow dr in dsNext.Tables[0].Rows) 

@@ -142,9 +142,8 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
                 sqlSelect.SelectFromTable("ActivityModelSteps");
                 sqlSelect.SelectColumn("ActivityModelStepId");
                 sqlSelect.AddWhere("ActivityModelGuid", modelGuid);
-                // Only the first relation row's ChildStepId is passed to the IN filter, so this
-                // lookup uses that single value.
-                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, ds1.Tables[0].Rows[0][0]);
+                // Every relation row's ChildStepId is passed to the IN filter.
+                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds1.Tables[0].Select(), r => r[0].ToString())));
                 DataSet ds= sqlSelect.ExecuteDataSet();
                 foreach(DataRow dr in ds.Tables[0].Rows)
 				{
@@ -155,9 +154,9 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 					{
 						GetNext(nextItem.StepID, nexts, scope);
 					}
-	                // The check on model guid and step id keeps a step from being added twice and
+	                // The check on scheme guid and step id keeps a step from being added twice and
 	                // stops SubTree recursion from looping on cycles.
-	                if (nexts[modelGuid, nextItem.StepID] == null)
+	                if (nexts[schemeGuid, nextItem.StepID] == null)
 	                {
 	                    nexts.Add(nextItem);
 						// SubTree keeps walking forward from each new step; any other scope stops
@@ -206,8 +205,8 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
                 sqlSelect.SelectFromTable("ActivityModelSteps");
                 sqlSelect.SelectColumn("ActivityModelStepId");
                 sqlSelect.AddWhere("ActivityModelGuid", modelGuid);
-                // As in GetNext, only the first relation row's ParentStepId reaches the IN filter.
-                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, ds1.Tables[0].Rows[0][0]);
+                // As in GetNext, every relation row's ParentStepId reaches the IN filter.
+                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds1.Tables[0].Select(), r => r[0].ToString())));
                 DataSet ds = sqlSelect.ExecuteDataSet();
 				foreach(DataRow dr in ds.Tables[0].Rows)
 				{
@@ -216,7 +215,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 					{
 						GetPrev(prevItem.StepID, prevs, scope);
 					}
-	                if (prevs[modelGuid, prevItem.StepID] == null)
+	                if (prevs[schemeGuid, prevItem.StepID] == null)
 	                {
 	                    prevs.Add(prevItem);
 						if(scope==DefinitionScope.SubTree)

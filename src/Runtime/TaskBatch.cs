@@ -63,9 +63,8 @@ namespace Raltafen.Quarofen.WF.Engine.Runtime
             // This tblName is the ActInstanceTaskBatch field declared in this class, not the one
             // in SchemeStep.
             sqlSelect.SelectFromTable(tblName);
-            // Filters only by instance, so the times come from the first batch row of the
-            // instance, whatever taskBatchId was given.
             sqlSelect.AddWhere("ActivityInstanceId", instanceId);
+            sqlSelect.AddWhere("ActivityTaskBatchID", taskBatchId);
 			DataSet ds=sqlSelect.ExecuteDataSet();
 			if(ds.Tables[0].Rows.Count>0)
 			{
@@ -125,7 +124,7 @@ namespace Raltafen.Quarofen.WF.Engine.Runtime
                 sqlSelect.SelectFromTable("ActivityModelSteps");
                 sqlSelect.SelectColumn("ActivityModelStepId");
                 sqlSelect.AddWhere("ActivityModelGuid", modelGuid);
-                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, ds1.Tables[0].Rows[0][0]);
+                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds1.Tables[0].Select(), r => r[0].ToString())));
                 DataSet ds = sqlSelect.ExecuteDataSet();
                 foreach (DataRow dr in ds.Tables[0].Rows)
 				{
@@ -168,7 +167,7 @@ namespace Raltafen.Quarofen.WF.Engine.Runtime
 			IList tasks = new ArrayList();
             SelectSQL sqlSelect = new SelectSQL();
             sqlSelect.SelectFromTable("ActInstanceTaskTodoList");
-            sqlSelect.ConnectionString = DataSource.DS_INSTANCE;
+            sqlSelect.DataBaseAlias = DataSource.DS_INSTANCE;
 			sqlSelect.AddWhere("ActivityInstanceID", Comparison.EQUALS, instanceId);
 			sqlSelect.AddWhere("ActivityTaskBatchID", Comparison.EQUALS, taskBatchId);
 
