@@ -34,8 +34,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
 
         private Dictionary<string, int> States()
         {
-            return Db.Rows("SELECT TransactorID, TaskState FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=2", inst)
-                .Rows.Cast<DataRow>().ToDictionary(r => (string)r["TransactorID"], r => (int)r["TaskState"]);
+            return Db.Tasks(inst, 2);
         }
 
         private void SubmitStep2(string user)

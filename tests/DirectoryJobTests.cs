@@ -17,8 +17,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             RecordingHost host = new RecordingHost();
             Hashtable res = host.CreateInstance(seed.Model, seed.Scheme, initiator, "REF");
             Assert.NotEmpty(res);
-            return Db.Rows("SELECT TransactorID, TaskType FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=1", res["INSTANCE_ID"])
-                .Rows.Cast<DataRow>().ToDictionary(r => (string)r["TransactorID"], r => (int)r["TaskType"]);
+            return Db.Tasks((int)res["INSTANCE_ID"], 1, "TaskType");
         }
 
         private static Seed OneStep(string type, string objectId, string rule = "TASK_TYPE=approve")
@@ -98,8 +97,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
                 beforeSubmit(inst);
             }
             host.Submit(inst, 1, 1, new ArrayList(), new ArrayList(), submitter, "REF", "");
-            return Db.Rows("SELECT TransactorID, TaskType FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=2", inst)
-                .Rows.Cast<DataRow>().ToDictionary(r => (string)r["TransactorID"], r => (int)r["TaskType"]);
+            return Db.Tasks(inst, 2, "TaskType");
         }
 
         [Fact]

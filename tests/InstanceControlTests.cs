@@ -31,8 +31,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
 
         private Dictionary<string, int> Tasks(int batch)
         {
-            return Db.Rows("SELECT TransactorID, TaskState FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=@p1", inst, batch)
-                .Rows.Cast<DataRow>().ToDictionary(r => (string)r["TransactorID"], r => (int)r["TaskState"]);
+            return Db.Tasks(inst, batch);
         }
 
         [Fact]

@@ -46,8 +46,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         /// <summary>The tasks of a batch: user to state.</summary>
         private Dictionary<string, int> Batch(int batch)
         {
-            return Db.Rows("SELECT TransactorID, TaskState FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=@p1", inst, batch)
-                .Rows.Cast<DataRow>().ToDictionary(r => (string)r["TransactorID"], r => (int)r["TaskState"]);
+            return Db.Tasks(inst, batch);
         }
 
         private void AssertBackToStep1()

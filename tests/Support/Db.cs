@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Raltafen.Quarofen.DAL;
 
 namespace Raltafen.Quarofen.WF.Engine.Tests
@@ -31,6 +33,13 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         {
             DataTable rows = Rows(sql, values);
             return rows.Rows.Count == 0 ? null : rows.Rows[0][0];
+        }
+
+        /// <summary>The tasks of a batch: each handler with the given column (TaskState or TaskType).</summary>
+        public static Dictionary<string, int> Tasks(int inst, int batch, string column = "TaskState")
+        {
+            return Rows("SELECT TransactorID, " + column + " FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=@p1", inst, batch)
+                .Rows.Cast<DataRow>().ToDictionary(r => (string)r[0], r => Convert.ToInt32(r[1]));
         }
 
         public static int Count(string sql, params object[] values)
