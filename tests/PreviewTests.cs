@@ -85,8 +85,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         [Fact]
         public void AVoidStepIsPassedThroughToTheStepsBehindIt()
         {
-            Seed seed = new Seed().Step(1, "OneActionStep", root: true).Step(7, "VoidStep").Step(2, "OneActionStep").Step(3, "StopStep")
-                .Rel(1, 7).Rel(7, 2).Rel(2, 3);
+            Seed seed = Seed.Through(7, "VoidStep");
 
             Assert.Equal(new[] { 2 }, Next(seed, 1));
         }
@@ -96,8 +95,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         {
             foreach (bool visible in new[] { true, false })
             {
-                Seed seed = new Seed().Step(1, "OneActionStep", root: true).Step(8, "AutoStep").Step(2, "OneActionStep").Step(3, "StopStep")
-                    .Rel(1, 8).Rel(8, 2).Rel(2, 3);
+                Seed seed = Seed.Through(8, "AutoStep");
                 Db.Exec("INSERT INTO ActSchemeStepAuto (ActivitySchemeGuid, ActivityModelStepId, InvokeType, InvokeAddress, IsVisible) VALUES (@p0, 8, 'ASPX', '', @p1)", seed.Scheme, visible);
 
                 Assert.Equal(visible ? new[] { 8 } : new[] { 2 }, Next(seed, 1));

@@ -71,9 +71,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         [Fact]
         public void GetRollStepsLeavesOutStepsThatCantTakeWorkBackOrNeverRan()
         {
-            seed = new Seed().Step(1, "OneActionStep", root: true).Step(7, "VoidStep").Step(2, "OneActionStep").Step(4, "OneActionStep").Step(3, "StopStep")
-                .Rel(1, 7).Rel(7, 2).Rel(4, 2).Rel(2, 3).Transactor(1, "User", "u1").Transactor(2, "User", "u2")
-                .Rule(1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+            seed = Seed.Through(7, "VoidStep").Step(4, "OneActionStep").Rel(4, 2);
             inst = (int)host.CreateInstance(seed.Model, seed.Scheme, "u1", "REF")["INSTANCE_ID"];
             host.Submit(inst, 1, 1, new ArrayList(), new ArrayList(), "u1", "REF", "");
 

@@ -117,9 +117,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         [Fact]
         public void AVoidStepIsPassedThrough()
         {
-            Seed seed = new Seed().Step(1, "OneActionStep", root: true).Step(7, "VoidStep").Step(2, "OneActionStep").Step(3, "StopStep")
-                .Rel(1, 7).Rel(7, 2).Rel(2, 3).Transactor(1, "User", "u1").Transactor(2, "User", "u2")
-                .Rule(1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+            Seed seed = Seed.Through(7, "VoidStep");
             RecordingHost host = new RecordingHost();
             int inst = Start(seed, host);
 
@@ -134,9 +132,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         {
             using (Listener page = new Listener())
             {
-                Seed seed = new Seed().Step(1, "OneActionStep", root: true).Step(8, "AutoStep").Step(2, "OneActionStep").Step(3, "StopStep")
-                    .Rel(1, 8).Rel(8, 2).Rel(2, 3).Transactor(1, "User", "u1").Transactor(2, "User", "u2")
-                    .Rule(1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+                Seed seed = Seed.Through(8, "AutoStep");
                 Db.Exec("INSERT INTO ActSchemeStepAuto (ActivitySchemeGuid, ActivityModelStepId, InvokeType, InvokeAddress, IsVisible) VALUES (@p0, 8, 'ASPX', @p1, 0)", seed.Scheme, page.Url + "auto");
                 Db.Exec("INSERT INTO ActSchemeStepAutoParam (ActivitySchemeGuid, ActivityModelStepId, KeyName, ValueType, ValueExp) VALUES (@p0, 8, 'inst', 'string', 'instanceId')", seed.Scheme);
                 Db.Exec("INSERT INTO ActSchemeStepCHdl (ActivitySchemeGuid, ActivityModelStepId, EventType, InvokeType, InvokeAddress) VALUES (@p0, 1, 'ExeAfter', 'ASPX', @p1), (@p0, 2, 'ExeBefore', 'ASPX', @p2)",

@@ -112,6 +112,18 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             return seed;
         }
 
+        /// <summary>Set A with one more step, of the given action, between steps 1 and 2.</summary>
+        public static Seed Through(int id, string actionName)
+        {
+            User("u1");
+            User("u2");
+            return new Seed()
+                .Step(1, "OneActionStep", root: true).Step(id, actionName).Step(2, "OneActionStep").Step(3, "StopStep")
+                .Rel(1, id).Rel(id, 2).Rel(2, 3)
+                .Transactor(1, "User", "u1").Transactor(2, "User", "u2")
+                .Rule(1, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve");
+        }
+
         /// <summary>Set A: root 1 (u1) → 2 (u2) → 3 StopStep, each handler's task to approve.</summary>
         public static Seed Linear()
         {
