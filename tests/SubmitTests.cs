@@ -145,6 +145,9 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
 
                 Assert.Equal(new[] { "/after?who=u1:7", "/auto?inst=" + inst, "/before?n=2" }, page.Received.OrderBy(r => r));
                 Assert.Equal(1, OpenTask(inst, BatchOf(inst, 2), "u2"));
+
+                Submit(host, inst, BatchOf(inst, 2), "u2");
+                Assert.Contains("FlowFinish", host.Names);
             }
         }
 

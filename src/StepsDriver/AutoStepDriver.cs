@@ -152,7 +152,8 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 
         /// <summary>
         /// Looks up the step preceding modelStepId and, when that step has a scheme step, adds a
-        /// single to-do entry for the batch with fixed values. Always returns an empty list.
+        /// single to-do entry for the batch with fixed values, written as done: the steps behind an
+        /// automatic step start at once and must not wait on it. Always returns an empty list.
         /// </summary>
         public ArrayList StartupTasks(int modelStepId, int taskBatchID, string curUserID, ArrayList appointUserID, bool isFirstStep, bool isSubmitCall, string formXml)
         {
@@ -180,7 +181,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
                             {
                                 workTaskFormId = step.TaskFormID;
                             }
-                            ActInstanceTaskTodoList.Add(this.priInstanceID, taskBatchID, 1, "0", 0, DateTime.Now, DateTime.Now, DateTime.Now, 1, instTrans);
+                            ActInstanceTaskTodoList.Add(this.priInstanceID, taskBatchID, 1, "0", 0, DateTime.Now, DateTime.Now, DateTime.Now, 2, instTrans);
                         }
                     }
                 }
