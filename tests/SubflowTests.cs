@@ -76,6 +76,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(3, Db.Scalar("SELECT CurState FROM ActInstanceBasic WHERE ActivityInstanceID=@p0", childInst));
             Assert.Equal(0, OpenTasks(inst, "0"));
             Assert.Equal(1, OpenTasks(inst, "u2"));
+            Assert.Contains(host.Of<TaskCreatedEventArgs>("TaskCreated"), e => e.InstanceID == inst);
             Assert.Equal(new[] { "FlowFinish", "SubflowFinish", "SubflowCallback" }, host.Names.Where(n => n.StartsWith("Flow") || n.StartsWith("Subflow")));
         }
 

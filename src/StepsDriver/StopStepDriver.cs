@@ -151,6 +151,8 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 						instanceDriver.SubflowCallback += this.SubflowCallback;
 						instanceDriver.SubflowFinish += this.SubflowFinish;
 						instanceDriver.SubflowStartup += this.SubflowStartup;
+						instanceDriver.TaskCreated += this.TaskCreated;
+						instanceDriver.TaskRemoved += this.TaskRemoved;
 						
 						// contextStep records whether the parent's callback started a new step.
 						// Its StepStarted value is carried in the callback event raised below.
