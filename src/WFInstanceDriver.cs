@@ -212,18 +212,21 @@ namespace Raltafen.Quarofen.WF.Engine
 				// freeze time.
 				TimeLimit tl=new TimeLimit(priSchemeGuid, priInstanceID);
 				IList batchList=ActInstanceTaskBatchBLL.SelectByTodoState(priInstanceID, TaskBatchState.Act);
-
-				//恢复流程限时
-				DateTime globalLimitTime=tl.CountGlobalLimit();
-				ActInstanceBasicBLL.UpdateDueTime(priInstanceID, globalLimitTime);
-
 				for(int i=0; i<batchList.Count; i++)
 				{
 					//恢复任务批
 					ActInstanceTaskBatchInfo batchInfo=batchList[i] as ActInstanceTaskBatchInfo;
 					// This undoes the StartDelay that FreezeTime or Block made for this batch.
 					ActInstanceDelayQueue.StopDelay(priInstanceID, batchInfo.ActivityTaskBatchID);
+				}
 
+				// The pauses are closed first, as in Resume, so the frozen span is counted.
+				//恢复流程限时
+				DateTime globalLimitTime=tl.CountGlobalLimit();
+				ActInstanceBasicBLL.UpdateDueTime(priInstanceID, globalLimitTime);
+
+				foreach(ActInstanceTaskBatchInfo batchInfo in batchList)
+				{
 					//恢复任务限时
 					DateTime stepLimitTime=tl.CountStepLimit(batchInfo.ActivityModelStepId, 
 						batchInfo.ActivityTaskBatchID);

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Raltafen.Quarofen.Common.WorkDateTime;
 using Raltafen.Quarofen.WF.Engine.BLL;
 using Raltafen.Quarofen.WF.Engine.EventUtil;
 using Xunit;
@@ -64,6 +65,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         public void BlockParksTheTasksAndStopsTheClockAndResumeStartsThemAgain()
         {
             AtStep2();
+            Db.Exec("UPDATE ActSchemeBasic SET AllowTime='5', AllowTimeUnit='天' WHERE ActivitySchemeGuid=@p0", seed.Scheme);
             Db.Exec("UPDATE ActInstanceTaskBatch SET CreatedDateTime='2026-01-05 10:00:00' WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=2", inst);
 
             host.Block(inst);
@@ -84,6 +86,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(new Dictionary<string, int> { { "u2", 1 }, { "u3", 1 } }, Tasks(2));
             Assert.Equal(0, Db.Count("SELECT COUNT(*) FROM ActInstanceDelayQueue WHERE ActivityInstanceID=@p0 AND StopTime IS NULL", inst));
             Assert.Equal(new[] { "TaskChanged", "TaskChanged", "FlowResume" }, host.Names);
+            Assert.NotEqual(DBNull.Value, Instance["DueTime"]);
             DateTime limit = (DateTime)host.Of<TaskChangedEventArgs>("TaskChanged").First().PropValue["LimitTime"];
             Assert.True(limit > DateTime.Today.AddDays(1), "two days from the batch's start, plus the working days of the pause");
         }
@@ -101,11 +104,12 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(1, Db.Count("SELECT COUNT(*) FROM ActInstanceDelayQueue WHERE ActivityInstanceID=@p0 AND StopTime IS NULL", inst));
             Assert.Equal(new[] { "TaskChanged", "TaskChanged" }, host.Names);
             host.Events.Clear();
+            Db.Exec("UPDATE ActInstanceDelayQueue SET StartTime=@p1 WHERE ActivityInstanceID=@p0", inst, DateTime.Now.AddDays(-7));
 
             host.ThawTime(inst);
 
             Assert.Equal(1, Instance["CurState"]);
-            Assert.NotEqual(DBNull.Value, Instance["DueTime"]);
+            Assert.Equal(new cCalendar().getEndLimitDate((DateTime)Instance["StartupTime"], 3 + 5), Instance["DueTime"]);
             Assert.Equal(0, Db.Count("SELECT COUNT(*) FROM ActInstanceDelayQueue WHERE ActivityInstanceID=@p0 AND StopTime IS NULL", inst));
             Assert.Equal(new[] { "TaskChanged", "TaskChanged" }, host.Names);
         }

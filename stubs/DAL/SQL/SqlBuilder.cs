@@ -239,7 +239,7 @@ namespace Raltafen.Quarofen.DAL.SQL
         /// <summary>How many rows the select gives, whether or not SelectCount was called.</summary>
         public int ExecuteCount()
         {
-            return Converter.ToInt32(cSqlHelper.ExecuteScalar(transaction == null ? Connection : null, transaction, "SELECT COUNT(*) FROM (" + Sql() + ") c", parameters.ToArray()));
+            return Converter.ToInt32(cSqlHelper.ExecuteScalar(transaction == null ? Connection : null, transaction, "SELECT COUNT(*) FROM (" + Sql("1") + ") c", parameters.ToArray()));
         }
     }
 
