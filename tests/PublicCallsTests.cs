@@ -172,6 +172,17 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(0, Db.Count("SELECT COUNT(*) FROM ActivityModelSteps WHERE ActivityModelGuid=@p0", model) + Db.Count("SELECT COUNT(*) FROM ActivityModels WHERE ActivityModelGuid=@p0", model));
         }
 
+        [Fact]
+        public void GetAcceptorListsTheHandlersOfEveryStep()
+        {
+            Seed.User("u3");
+            Seed seed = Seed.Linear().Transactor(2, "User", "u3");
+
+            IList acceptors = Transactor.GetAcceptor(seed.Model, seed.Scheme);
+
+            Assert.Equal(new[] { "1:u1", "2:u2", "2:u3" }, acceptors.Cast<ActSchemeStepTransactor>().Select(a => a.ActivityModelStepId + ":" + a.ObjectID).OrderBy(a => a));
+        }
+
         private static DataTable Load(IDataReader reader)
         {
             DataTable table = new DataTable();

@@ -410,12 +410,17 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
         /// <returns></returns>
         public static IList GetAcceptor(System.Guid modelGuid, System.Guid schemeGuid)
         {
-            // Both transactions are opened and committed even though no data is read yet.
+            // The model's steps are read through the model transaction, and each step's handler
+            // rows for the scheme (ActSchemeStepTransactor) through the scheme transaction.
             IDbTransaction tModel = cSqlHelper.GetTransByAlias(DataSource.DS_MODEL);
             IDbTransaction tScheme = cSqlHelper.GetTransByAlias(DataSource.DS_SCHEME);
             try
             {
                 ArrayList steps = new ArrayList();
+                foreach (cActivityModelSteps step in cActivityModelSteps.SelectAllListByModelGuid(modelGuid, tModel))
+                {
+                    steps.AddRange(ActSchemeStepTransactor.SelectList(schemeGuid, step.ActivityModelStepId, tScheme));
+                }
                 return steps;
             }
             catch (Exception ex)
