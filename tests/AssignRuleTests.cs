@@ -39,8 +39,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
 
         private void SubmitStep2(string user)
         {
-            int task = Convert.ToInt32(Db.Scalar("SELECT ActivityTaskID FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=2 AND TransactorID=@p1", inst, user));
-            host.Submit(inst, 2, task, new ArrayList(), new ArrayList(), user, "REF", "");
+            host.Submit(inst, 2, TaskOf(user), new ArrayList(), new ArrayList(), user, "REF", "");
         }
 
         private bool Finished

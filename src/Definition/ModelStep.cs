@@ -116,7 +116,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 				queryItemsNext.SelectColumn("ActivityModelStepId");
 				queryItemsNext.AddWhere("ActivityModelGuid", modelGuid);
 				// Every relation row is followed, so a step with several parents walks each branch.
-				queryItemsNext.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds.Tables[0].Select(), r => r[0].ToString())));
+				queryItemsNext.AddWhere("ActivityModelStepId", Comparison.IN, StepIds.Join(ds.Tables[0]));
 				DataSet dsNext = queryItemsNext.ExecuteDataSet();
 
 				foreach (DataRow dr in dsNext.Tables[0].Rows)
@@ -178,7 +178,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 				queryItemsNext.SelectColumn("ActivityModelStepId");
 				queryItemsNext.AddWhere("ActivityModelGuid", modelGuid);
 				// As in GetPrev, every child row is followed.
-				queryItemsNext.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds.Tables[0].Select(), r => r[0].ToString())));
+				queryItemsNext.AddWhere("ActivityModelStepId", Comparison.IN, StepIds.Join(ds.Tables[0]));
 				DataSet dsNext = queryItemsNext.ExecuteDataSet();
 
 				foreach (DataRow dr in dsNext.Tables[0].Rows) 

@@ -143,7 +143,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
                 sqlSelect.SelectColumn("ActivityModelStepId");
                 sqlSelect.AddWhere("ActivityModelGuid", modelGuid);
                 // Every relation row's ChildStepId is passed to the IN filter.
-                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds1.Tables[0].Select(), r => r[0].ToString())));
+                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, StepIds.Join(ds1.Tables[0]));
                 DataSet ds= sqlSelect.ExecuteDataSet();
                 foreach(DataRow dr in ds.Tables[0].Rows)
 				{
@@ -206,7 +206,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
                 sqlSelect.SelectColumn("ActivityModelStepId");
                 sqlSelect.AddWhere("ActivityModelGuid", modelGuid);
                 // As in GetNext, every relation row's ParentStepId reaches the IN filter.
-                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds1.Tables[0].Select(), r => r[0].ToString())));
+                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, StepIds.Join(ds1.Tables[0]));
                 DataSet ds = sqlSelect.ExecuteDataSet();
 				foreach(DataRow dr in ds.Tables[0].Rows)
 				{

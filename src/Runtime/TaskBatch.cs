@@ -124,7 +124,7 @@ namespace Raltafen.Quarofen.WF.Engine.Runtime
                 sqlSelect.SelectFromTable("ActivityModelSteps");
                 sqlSelect.SelectColumn("ActivityModelStepId");
                 sqlSelect.AddWhere("ActivityModelGuid", modelGuid);
-                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, string.Join(",", Array.ConvertAll(ds1.Tables[0].Select(), r => r[0].ToString())));
+                sqlSelect.AddWhere("ActivityModelStepId", Comparison.IN, StepIds.Join(ds1.Tables[0]));
                 DataSet ds = sqlSelect.ExecuteDataSet();
                 foreach (DataRow dr in ds.Tables[0].Rows)
 				{

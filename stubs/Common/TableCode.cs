@@ -18,8 +18,7 @@ namespace Raltafen.Quarofen.Common.Utility
                     "INSERT INTO Sys_TableCode (EntityID, FieldName, LastCode) VALUES (@EntityID, @FieldName, 1) " +
                     "ON DUPLICATE KEY UPDATE LastCode = LastCode + 1", key);
                 DataSet ds = cSqlHelper.ExecuteDataset(trans, CommandType.Text,
-                    "SELECT LastCode FROM Sys_TableCode WHERE EntityID=@EntityID AND FieldName=@FieldName",
-                    cSqlHelper.NewSqlParameter("@EntityID", entityId ?? ""), cSqlHelper.NewSqlParameter("@FieldName", field));
+                    "SELECT LastCode FROM Sys_TableCode WHERE EntityID=@EntityID AND FieldName=@FieldName", key);
                 return Converter.ToInt32(ds.Tables[0].Rows[0][0]).ToString().PadLeft(int.Parse(length), '0');
             }
             catch
