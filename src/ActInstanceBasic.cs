@@ -41,10 +41,7 @@ namespace Raltafen.Quarofen.WF.Engine
 		/// </summary>
 		private static string ActInstanceBasicSelectNew = "SELECT TOP 1 ActivityInstanceID,ActivitySchemeGuid,StartupTime,CompleteTime,Initiator,CurStep,CurState FROM ActInstanceBasic ORDER BY ActivityInstanceID DESC";
 				
-		/// <summary>
-		/// This is empty, so SelectAll sends an empty command text to the database.
-		/// </summary>
-		private static string ActInstanceBasicSelectAll = "";
+		private static string ActInstanceBasicSelectAll = "SELECT ActivityInstanceID,ActivitySchemeGuid,StartupTime,CompleteTime,Initiator,CurStep,CurState FROM ActInstanceBasic";
 		
 		#endregion
 		

@@ -90,7 +90,6 @@ namespace Raltafen.Quarofen.WF.Engine
 		public static void Insert(int activityInstanceID,int activityTaskBatchID,int activityTaskID,string transactorID,string entityID,DateTime targetDateTime,
 			int taskState,string dataSource,IDbTransaction transaction)
 		{
-			string strDataSource =  string.Empty;
 			  // Runs on the caller's transaction, so nothing is committed or rolled back here; the
 			  // caller owns both.
 			  cSqlHelper.ExecuteNonQuery(transaction,CommandType.Text,ActInstanceTaskHaveDoneInsert,
@@ -101,7 +100,7 @@ namespace Raltafen.Quarofen.WF.Engine
 				cSqlHelper.NewSqlParameter("@EntityID",entityID),
 				cSqlHelper.NewSqlParameter("@TargetDateTime",targetDateTime),
 				cSqlHelper.NewSqlParameter("@TaskState",taskState),
-				cSqlHelper.NewSqlParameter("@DataSource",strDataSource));
+				cSqlHelper.NewSqlParameter("@DataSource",dataSource));
 			  
 		}
 

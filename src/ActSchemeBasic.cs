@@ -34,8 +34,7 @@ namespace Raltafen.Quarofen.WF.Engine
         private string priAllowTime;
 		private string priAllowTimeUnit;
         /// <summary>
-        /// Read from the OpinionStepId column by every query here except the author lookup, which
-        /// leaves it at zero.
+        /// Read from the OpinionStepId column by every query here.
         /// </summary>
         private int opinionStepId;
 		#endregion
@@ -299,8 +298,7 @@ namespace Raltafen.Quarofen.WF.Engine
         }
 
         /// <summary>
-        /// The author query lists no OpinionStepId column, so entities from this list keep
-        /// OpinionStepId at its default of zero.
+        /// The author query lists the same columns as the select by scheme, OpinionStepId included.
         /// </summary>
         public static ArrayList SelectListByAuthorID(string authorID, IDbTransaction transaction)
         {
@@ -358,11 +356,11 @@ namespace Raltafen.Quarofen.WF.Engine
 
         #region @ActSchemeBasicSelectByAuthorID
         /// <summary>
-        /// Ends at AllowTimeUnit and has no OpinionStepId, unlike the other scheme selects.
+        /// Ends at OpinionStepId, like the other scheme selects.
         /// </summary>
         private static string ActSchemeBasicSelectByAuthorID = "SELECT ActivitySchemeGuid,ActivityModelGuid,SchemeName,AuthorID," +
             "AuthorName,CreatedDateTime,LastModifyTime,SchemeDescription,IsVisibility,TaskFormID,TaskFormName," +
-            "HasExProp,SchemeMonitor,SchemeAccess,IsShare,AllowTime,AllowTimeUnit " +
+            "HasExProp,SchemeMonitor,SchemeAccess,IsShare,AllowTime,AllowTimeUnit,OpinionStepId " +
             "FROM ActSchemeBasic WHERE AuthorID=@AuthorID";
         #endregion
 

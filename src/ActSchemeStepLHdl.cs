@@ -75,7 +75,7 @@ namespace Raltafen.Quarofen.WF.Engine
         /// <summary>
         /// 处理方法逻辑表达式
         /// </summary>
-        public string LHandleCase
+        public string LHandeCase
 		{
 			get{ return priLHandeCase; }
             set { priLHandeCase = value; }
@@ -85,7 +85,7 @@ namespace Raltafen.Quarofen.WF.Engine
         #region Query
         /// <summary>
         /// Both queries filter by scheme and step, and the column list names LHandeCase so the
-        /// mapper fills the LHandleCase property by case-insensitive name match.
+        /// mapper fills the LHandeCase property of the same name.
         /// </summary>
         private static string ActSchemeStepLHdlSelectAll =
             @"SELECT ActivitySchemeGuid,ActivityModelStepId,LHandleID,LHandleName,LHandleGrant,LHandeCase FROM ActSchemeStepLHdl WHERE ActivitySchemeGuid=@ActivitySchemeGuid AND ActivityModelStepId=@ActivityModelStepId";

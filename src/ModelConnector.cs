@@ -75,7 +75,7 @@ namespace Raltafen.Quarofen.WF.Engine
         /// <summary>
         /// 获取或者设置对象的ModelGuid
         /// </summary>
-		public Guid ModelGuid
+		public Guid ActivityModelGuid
 		{
 			get
 			{
@@ -153,11 +153,11 @@ namespace Raltafen.Quarofen.WF.Engine
 				throw new Exception("the instance is null");
 			// An empty guid is rejected before any database call. The connector ID and step
 			// strings are not checked.
-			if(pModelConnector.ModelGuid.Equals(Guid.Empty))
+			if(pModelConnector.ActivityModelGuid.Equals(Guid.Empty))
 				throw new Exception("guid is null");
 			IDbDataParameter[] parameters = 
 				{
-					cSqlHelper.NewSqlParameter("@ActivityModelGuid",pModelConnector.ModelGuid),
+					cSqlHelper.NewSqlParameter("@ActivityModelGuid",pModelConnector.ActivityModelGuid),
 					cSqlHelper.NewSqlParameter("@ActivityConnectorID",pModelConnector.ActivityConnectorID),
 					cSqlHelper.NewSqlParameter("@ConnectorType",pModelConnector.ConnectorType),
 					cSqlHelper.NewSqlParameter("@PreSteps",pModelConnector.PreSteps),
@@ -177,11 +177,11 @@ namespace Raltafen.Quarofen.WF.Engine
 			int result =- 1;
 			if(pModelConnector == null)
 				throw new Exception("the instance is null");
-			if(pModelConnector.ModelGuid.Equals(Guid.Empty))
+			if(pModelConnector.ActivityModelGuid.Equals(Guid.Empty))
 				throw new Exception("guid is null");
 			IDbDataParameter[] parameters = new IDbDataParameter[]
 											 {
-                                                    cSqlHelper.NewSqlParameter("@ActivityModelGuid",pModelConnector.ModelGuid),
+                                                    cSqlHelper.NewSqlParameter("@ActivityModelGuid",pModelConnector.ActivityModelGuid),
 													cSqlHelper.NewSqlParameter("@ActivityConnectorID",pModelConnector.ActivityConnectorID),
 													cSqlHelper.NewSqlParameter("@ConnectorType",pModelConnector.ConnectorType),
 													cSqlHelper.NewSqlParameter("@PreSteps",pModelConnector.PreSteps),

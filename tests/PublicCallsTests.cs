@@ -173,6 +173,37 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
         }
 
         [Fact]
+        public void DefinitionsReadBackAsStored()
+        {
+            string author = Seed.Unique("author");
+            Seed seed = Seed.Through(7, "VoidStep").Connector(20, 1, "1", "7", "AND_MERGE");
+            Db.Exec("UPDATE ActSchemeBasic SET AuthorID=@p1, OpinionStepId=5 WHERE ActivitySchemeGuid=@p0", seed.Scheme, author);
+            Db.Exec("INSERT INTO ActSchemeStepLHdl (ActivitySchemeGuid, ActivityModelStepId, LHandleID, LHandleName, LHandeCase) VALUES (@p0, 1, 'h', 'h', 'amount>100')", seed.Scheme);
+
+            Assert.Equal("amount>100", InTransaction(DataSource.DS_SCHEME, t => ActSchemeStepLHdl.SelectAllList(seed.Scheme, 1, t)).Cast<ActSchemeStepLHdl>().Single().LHandeCase);
+            Assert.Equal(5, InTransaction(DataSource.DS_SCHEME, t => ActSchemeBasic.SelectListByAuthorID(author, t)).Cast<ActSchemeBasic>().Single().OpinionStepId);
+            ModelConnector connector = InTransaction(DataSource.DS_MODEL, t => ModelConnector.Select(seed.Model, 20, t)).Cast<ModelConnector>().Single();
+            connector.NextSteps = "2";
+            InTransaction(DataSource.DS_MODEL, t => ModelConnector.Update(connector, t));
+            Assert.Equal("2", Db.Scalar("SELECT NextSteps FROM ActivityConnector WHERE ActivityModelGuid=@p0 AND ActivityConnectorID=20", seed.Model));
+            Assert.Equal(ConnectorType.Merge, new Definition.ModelConnector(seed.Model, 20).Type);
+            Assert.Equal(new[] { 2, 7 }, Ids(new SchemeStep(seed.Model, seed.Scheme, 1).GetNext(DefinitionScope.OneLevel)));
+            Assert.Equal(new[] { 1, 7 }, Ids(new ModelStep(seed.Model, 2).GetPrev(DefinitionScope.OneLevel)));
+        }
+
+        [Fact]
+        public void InstanceRecordsReadBackAsStored()
+        {
+            Seed seed = Seed.Linear();
+            int inst = (int)new RecordingHost().CreateInstance(seed.Model, seed.Scheme, "u1", "REF")["INSTANCE_ID"];
+            InTransaction(DataSource.DS_INSTANCE, t => { ActInstanceTaskHaveDone.Insert(inst, 9, 1, "u1", "", DateTime.Now, 2, "DS-X", t); return 0; });
+            ActInstanceTaskHaveDoneBLL.Add(inst, 9, 2, "u1", "", DateTime.Now, 2, "DS-Y");
+
+            Assert.Contains(InTransaction(DataSource.DS_INSTANCE, t => Load(ActInstanceBasic.SelectAll(t))).Rows.Cast<DataRow>(), r => Convert.ToInt32(r["ActivityInstanceID"]) == inst);
+            Assert.Equal(new[] { "DS-X", "DS-Y" }, Db.Rows("SELECT DataSource FROM ActInstanceTaskHaveDone WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=9 ORDER BY ActivityTaskID", inst).Rows.Cast<DataRow>().Select(r => r[0] as string));
+        }
+
+        [Fact]
         public void GetAcceptorListsTheHandlersOfEveryStep()
         {
             Seed.User("u3");

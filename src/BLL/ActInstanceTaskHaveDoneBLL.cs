@@ -90,9 +90,7 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
 				sql.AddFieldValue("EntityID", entityID);
 				sql.AddFieldValue("TargetDateTime", targetDateTime);
 				sql.AddFieldValue("TaskState", taskState);
-				// The dataSource argument is never used; the column is always written as an empty
-				// string.
-				sql.AddFieldValue("DataSource", string.Empty);
+				sql.AddFieldValue("DataSource", dataSource);
 				sql.ExecuteNonQuery();
 			}
 			catch(Exception ex)

@@ -18,7 +18,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 		protected Guid modelGuid = Guid.Empty;
 		protected bool isReal=false;
 		/// <summary>
-		/// Defaults to Branch; only a stored ConnectorType of 2 makes it Merge.
+		/// Defaults to Branch; a stored ConnectorType of 1 (ConnectorType.Merge) makes it Merge.
 		/// </summary>
 		protected ConnectorType type = ConnectorType.Branch;
 		protected static string tblName = "ActivityConnector";
@@ -43,7 +43,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 			// if there are several rows, the last one wins.
 			foreach( DataRow row in ds.Tables[0].Rows)
 			{
-				if(Converter.ToInt32(row["ConnectorType"]) == 2)
+				if(Converter.ToInt32(row["ConnectorType"]) == (int)ConnectorType.Merge)
 				{
 					type = ConnectorType.Merge;
 				}

@@ -124,7 +124,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 					ModelStep ms = new ModelStep(this.modelGuid, 
 											  Converter.ToInt32(dr["ActivityModelStepId"]));
 					//如果rel表定义的前续步骤是公共步骤，则继续递归
-					if(ms.MdlStepInfo.ActionType == "voidstep")
+					if(ms.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep")
 					{
 						GetPrev(ms.StepID, prevs, scope);
 					}
@@ -186,7 +186,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 					ModelStep ms = new ModelStep(this.modelGuid, 
 											     Converter.ToInt32(dr["ActivityModelStepId"]));
 					//如果rel表定义的后续步骤是公共步骤，则继续递归
-					if(ms.MdlStepInfo.ActionType == "voidstep")
+					if(ms.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep")
 					{
 						GetNext(ms.StepID, nexts, scope);
 					}

@@ -150,7 +150,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 					SchemeStep nextItem = new SchemeStep(modelGuid, schemeGuid,Converter.ToInt32(dr["ActivityModelStepId"])); 
                     // A voidstep is recursed through so the steps after it are collected too; it
                     // is still added itself by the check below.
-                    if (nextItem.MdlStepInfo.ActionType == "voidstep")
+                    if (nextItem.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep")
 					{
 						GetNext(nextItem.StepID, nexts, scope);
 					}
@@ -211,7 +211,7 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 				foreach(DataRow dr in ds.Tables[0].Rows)
 				{
                     SchemeStep prevItem = new SchemeStep(modelGuid, schemeGuid, Converter.ToInt32(dr["ActivityModelStepId"])); 
-                    if (prevItem.MdlStepInfo.ActionType == "voidstep")
+                    if (prevItem.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep")
 					{
 						GetPrev(prevItem.StepID, prevs, scope);
 					}
