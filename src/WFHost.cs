@@ -934,10 +934,8 @@ namespace Raltafen.Quarofen.WF.Engine
                 insertSql.AddFieldValue("IsSynchInvoke", isSynchInvoke);
                 insertSql.AddFieldValue("ChildInstanceID", childInstanceID);
                 insertSql.AddFieldValue("DataBody", dataBody);
-                // The exchange state and the child instance state are always written as -1,
-                // whatever the data set holds.
-                insertSql.AddFieldValue("ExchangeState", -1);
-                insertSql.AddFieldValue("ChildInstState", -1);
+                insertSql.AddFieldValue("ExchangeState", exchangeState);
+                insertSql.AddFieldValue("ChildInstState", childInstState);
                 insertSql.AddFieldValue("RemoteIP", remoteIP);
                 insertSql.ExecuteNonQuery();
                 #endregion

@@ -43,15 +43,13 @@ namespace Raltafen.Quarofen.WF.Engine
 			string length="";
 			string unit="";
 			DateTime dt=System.DateTime.Parse("1/1/1900 00:00:00");
-			// A unit of 小时 is ignored here, so hourly limits never give a due time and the
-			// sentinel is returned.
-			if(step.AllowTime!=null && !"".Equals(step.AllowTime) && !"小时".Equals(step.AllowTimeUnit))
+			if(step.AllowTime!=null && !"".Equals(step.AllowTime))
 			{
 				length=step.AllowTime;
 			}
 			// Length "0", an empty length or an empty unit also leave the sentinel; steps with an
 			// external activity get no due time.
-			if(length!=string.Empty && length!="0" && !"小时".Equals(step.AllowTimeUnit) && step.AllowTimeUnit!=null &&!"".Equals(step.AllowTimeUnit))
+			if(length!=string.Empty && length!="0" && step.AllowTimeUnit!=null &&!"".Equals(step.AllowTimeUnit))
 			{
 				if(step.HasExternalActivity==false)
 				{
@@ -65,7 +63,7 @@ namespace Raltafen.Quarofen.WF.Engine
 						case "天":
 							dt=cCalendarParameter.AddDays(length);  
 							break;
-						// Cannot be reached, because 小时 was filtered out above.
+						// Counts working hours on the calendar.
 						case "小时":
 							dt=cCalendarParameter.AddHours(Convert.ToInt32(length));
 							break;

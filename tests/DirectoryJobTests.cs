@@ -68,7 +68,8 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Seed.Org(dept, members: a);
             Seed.Org(sub, parent: dept, members: b);
 
-            Dictionary<string, int> tasks = FirstTasks(OneStep("Dept", dept + "[DEPT]"), "");
+            // The user is also named by a User row, read after the Dept row (rows come in descending ID).
+            Dictionary<string, int> tasks = FirstTasks(OneStep("User", a).Transactor(1, "Dept", dept + "[DEPT]"), "");
 
             Assert.Equal(new[] { a }, tasks.Keys);
         }

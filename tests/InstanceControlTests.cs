@@ -164,6 +164,12 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
 
             Assert.InRange((DateTime)Instance["DueTime"], before.AddYears(1), DateTime.Now.AddYears(1));
             Assert.InRange((DateTime)Db.Scalar("SELECT DueDateTime FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0", inst), before.AddMonths(2), DateTime.Now.AddMonths(2));
+
+            Db.Exec("UPDATE ActSchemeStep SET AllowTime='10', AllowTimeUnit='小时' WHERE ActivitySchemeGuid=@p0 AND ActivityModelStepId=2", seed.Scheme);
+            before = DateTime.Now.AddSeconds(-1);
+            host.Submit(inst, 1, 1, new ArrayList(), new ArrayList(), "u1", "REF", "");
+            Assert.InRange((DateTime)Db.Scalar("SELECT DueDateTime FROM ActInstanceTaskTodoList WHERE ActivityInstanceID=@p0 AND ActivityTaskBatchID=2", inst),
+                new cCalendar(before).AddHours(10), new cCalendar(DateTime.Now).AddHours(10));
         }
     }
 }

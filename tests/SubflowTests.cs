@@ -117,6 +117,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             host.AddInvokeQueue(set);
 
             Assert.Equal("<data/>", Db.Scalar("SELECT DataBody FROM ActInstanceInvokeQueue WHERE ParentInstanceID=@p0 AND ChildInstanceID=999", inst));
+            Assert.Equal("0,0", Db.Scalar("SELECT CONCAT(ExchangeState, ',', ChildInstState) FROM ActInstanceInvokeQueue WHERE ParentInstanceID=@p0 AND ChildInstanceID=999", inst));
             Assert.Equal(1, OpenTasks(inst, "0"));
 
             host.CallBack(inst, 2, "REF");

@@ -141,14 +141,10 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
 
                         // 按用户处理
                         case "user":
-                            // Unlike the other cases this checks duplicates with Contains on a new
-                            // Hashtable, which compares references, so a user already added by
-                            // another case can appear twice.
                             htT["USER_ID"] = (lTrans[i] as ActSchemeStepTransactor).ObjectID;
-                            Hashtable htTmp = new Hashtable(htT);
-                            if (!userList.Contains(htTmp))
+                            if (!IsContainsUser(userList, (lTrans[i] as ActSchemeStepTransactor).ObjectID))
                             {
-                                userList.Add(htTmp);
+                                userList.Add(htT.Clone());
                             }
                             break;
 
