@@ -88,7 +88,9 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(new[] { "TaskChanged", "TaskChanged", "FlowResume" }, host.Names);
             Assert.NotEqual(DBNull.Value, Instance["DueTime"]);
             DateTime limit = (DateTime)host.Of<TaskChangedEventArgs>("TaskChanged").First().PropValue["LimitTime"];
-            Assert.True(limit > DateTime.Today.AddDays(1), "two days from the batch's start, plus the working days of the pause");
+            DateTime day = DateTime.Today;
+            while (!cCalendar.IsWorkDay(day)) day = day.AddDays(1);
+            Assert.Equal(day.AddHours(10), limit);
         }
 
         [Fact]
