@@ -44,10 +44,9 @@ namespace Raltafen.Quarofen.WF.Engine
             }
             catch (Exception e)
             {
-                // On error this returns null, not an empty list. The callers below pass the result
-                // straight on, and GetTransactorList reads Count from it.
+                // The error is reported and thrown on, so no caller reads a list that was not read.
                 ExceptionManager.Handle(e);
-                return null;
+                throw;
             }
             finally
             {

@@ -27,9 +27,8 @@ namespace Raltafen.Quarofen.WF.Engine
 		/// <returns></returns>
 		public ArrayList Convert(IDataReader pDr,string pTableName)
 		{
-            // Both conditions must hold to throw; a null reader would already fail on Equals
-            // before this check.
-            if (pDr.Equals(null) && pTableName.Equals(string.Empty))
+            // A null reader or an empty table name is refused.
+            if (pDr == null || pTableName.Equals(string.Empty))
                 throw new Exception("IDataReader is null");
 
 			ArrayList  ar=new ArrayList();

@@ -85,13 +85,13 @@ namespace Raltafen.Quarofen.WF.Engine
                 if(step.ActionName.Trim().ToLower()!="voidstep" && !step.ActionName.Trim().ToLower().Equals("autostep")) continue;//空节点不可能是处理节点
                 if(step.ActionName.Trim().ToLower().Equals("autostep"))
                 {
-                    // Assumes at least one scheme row exists for the automatic step; an empty list
-                    // makes autoSteps[0] throw here, whereas IsConverged checks the count first.
+                    // Like IsConverged, the scheme row is read only when one exists; an automatic
+                    // step without one is passed over.
                     IList autoSteps = ActSchemeStepAutoBLL.SelectByStepId(priSchemeGuid, step.ActivityModelStepId);
-                    ActSchemeStepAutoInfo autoStep = autoSteps[0] as ActSchemeStepAutoInfo;
+                    ActSchemeStepAutoInfo autoStep = autoSteps.Count > 0 ? autoSteps[0] as ActSchemeStepAutoInfo : null;
                     // A visible automatic step is kept as a processing step only in pretreatment
                     // mode; outside it every automatic step is passed over.
-                    if(autoStep.IsVisible && isPretreatment)
+                    if(autoStep != null && autoStep.IsVisible && isPretreatment)
                         //如果该自动节点是处理节点
                         continue;
                 }

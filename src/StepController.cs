@@ -91,10 +91,10 @@ namespace Raltafen.Quarofen.WF.Engine
 			}
 			catch(Exception exr)
 			{
-				// Failures are handed to the exception handler and an empty array is returned, so
-				// callers cannot tell a failure from a step that produced nothing.
+				// Failures are handed to the exception handler and thrown on, so callers do not
+				// take a failed startup for a step that produced nothing.
 				WFExceptionHandler.Catch(exr);
-				return new int[0];
+				throw;
 			}
 }
 		#endregion
@@ -121,6 +121,7 @@ namespace Raltafen.Quarofen.WF.Engine
 			catch(Exception exr)
 			{
 				WFExceptionHandler.Catch(exr);
+				throw;
 			}
 		}
 		#endregion
@@ -155,8 +156,8 @@ namespace Raltafen.Quarofen.WF.Engine
 			catch(Exception exr)
 			{
 				WFExceptionHandler.Catch(exr);
-				// On failure an empty list is returned, which looks the same as starting no tasks.
-				return new ArrayList();
+				// A failure is thrown on, so it is not taken for starting no tasks.
+				throw;
 			}
 		}
 		#endregion
@@ -248,6 +249,7 @@ namespace Raltafen.Quarofen.WF.Engine
 			catch(Exception exr)
 			{
 				WFExceptionHandler.Catch(exr);
+				throw;
 			}
 		}
 		#endregion

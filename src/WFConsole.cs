@@ -315,8 +315,8 @@ namespace Raltafen.Quarofen.WF.Engine
         /// </summary>
         public Hashtable GetNextUsers(int modelStepID, String formXml)
         {
-            // One transaction covers all reads and is committed in finally, even when an error
-            // makes the method return null.
+            // One transaction covers all reads; an error is reported, rolls it back and makes the
+            // method return null.
             IDbTransaction trans = cSqlHelper.GetTransByAlias(DataSource.DS_SCHEME);
             try
             {
@@ -367,8 +367,10 @@ namespace Raltafen.Quarofen.WF.Engine
                 }
                 return nextSteps;
             }
-            catch
+            catch (Exception ex)
             {
+                WFExceptionHandler.Catch(ex);
+                cSqlHelper.RollbackTrans(trans);
                 return null;
             }
             finally

@@ -125,7 +125,7 @@ namespace Raltafen.Quarofen.WF.Engine
         public void CallBack(string sourceRefenceID)
         {
             // Every to-do task in this batch is submitted as its own transactor, with no appointed
-            // steps or users and an empty form. Errors are only written to the console.
+            // steps or users and an empty form. Errors are reported and thrown on to the caller.
             try
             {
                 IList populations = ActInstanceTaskBatchBLL.SelectByBatchID(this.priInstanceID, this.priTaskBatchID);
@@ -144,7 +144,8 @@ namespace Raltafen.Quarofen.WF.Engine
             }
             catch (Exception e)
             {
-                Console.Write(e.Message); 
+                WFExceptionHandler.Catch(e);
+                throw;
             }
         }
 
@@ -446,6 +447,7 @@ namespace Raltafen.Quarofen.WF.Engine
             catch (Exception ex)
             {
                 WFExceptionHandler.Catch(ex);
+                cSqlHelper.RollbackTrans(trans);
             }
             finally
             {
@@ -513,6 +515,7 @@ namespace Raltafen.Quarofen.WF.Engine
             catch (Exception ex)
             {
                 WFExceptionHandler.Catch(ex);
+                cSqlHelper.RollbackTrans(trans);
                 return;
             }
             finally
@@ -766,6 +769,8 @@ namespace Raltafen.Quarofen.WF.Engine
         /// </summary>
         private void EventBinding()
         {
+            // Removed first, so that a second call on the same element does not add it twice.
+            this.stepHandler.TaskCreated -= _taskCreated;
             this.stepHandler.TaskCreated += _taskCreated;
         }
 

@@ -125,5 +125,22 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(0, OpenTasks(inst, "0"));
             Assert.Equal(1, OpenTasks(inst, "u2"));
         }
+
+        [Fact]
+        public void CallBackSubmitsEveryTaskOfTheBatchAndReportsEachNewTaskOnce()
+        {
+            Seed.User("u3");
+            Seed parent = Parent("OneActionStep").Transactor(2, "User", "u2").Transactor(2, "User", "u3")
+                .Rule(2, "BASE_ASSIGN_RULE", "TASK_TYPE=approve").Rule(2, "AND_ASSIGN_RULE", "");
+            int inst = (int)host.CreateInstance(parent.Model, parent.Scheme, "u1", "REF")["INSTANCE_ID"];
+            host.Submit(inst, 1, 1, new ArrayList(), new ArrayList(), "u1", "REF", "");
+            host.Events.Clear();
+
+            host.CallBack(inst, 2, "REF");
+
+            Assert.Equal(new[] { 2, 2 }, Db.Tasks(inst, 2).Values);
+            Assert.Equal(1, OpenTasks(inst, "u2"));
+            Assert.Single(host.Of<TaskCreatedEventArgs>("TaskCreated"), e => e.ModelStepID == 4);
+        }
     }
 }

@@ -9,8 +9,8 @@ namespace Raltafen.Quarofen.WF.Engine.Utility
 		{}
 
 		/// <summary>
-		/// This is the one place engine exceptions are sent to ExceptionManager. Callers rely on it
-		/// to report the error, not rethrow it, because they go on to return empty results.
+		/// This is the one place engine exceptions are sent to ExceptionManager. It reports the
+		/// error and does not rethrow it; a caller that must not hide the failure throws it on.
 		/// </summary>
 		public static void Catch(Exception ex)
 		{
