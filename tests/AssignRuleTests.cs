@@ -149,6 +149,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(new Dictionary<string, int> { { a, 2 }, { b, 1 } }, Step2("TP_ASSIGN_RULE", "THRESHOLD_TYPE=count|THRESHOLD_VALUE=1"));
             SubmitStep2(b);
             Assert.True(Finished);
+            Assert.Equal(new Dictionary<string, int> { { a, 2 }, { b, 1 } }, Step2("TP_ASSIGN_RULE", "THRESHOLD_TYPE=percent|THRESHOLD_VALUE=30"));
         }
 
         [Fact]

@@ -69,11 +69,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 
                 return result;
             }
-            catch
+            catch (Exception ex)
             {
-                // Unlike the exclusive parser, failure here returns an empty list rather than
-                // null.
-                return new ArrayList();
+                // A failure is reported and thrown on, not taken for a step with no handlers.
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {

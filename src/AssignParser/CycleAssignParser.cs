@@ -56,9 +56,10 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 				}
 				return reListUserInfo;
 			}
-			catch
+			catch(Exception ex)
 			{
-				return null;
+				Utility.WFExceptionHandler.Catch(ex);
+				throw;
 			}
 			finally
 			{
@@ -129,9 +130,10 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 				}
 				return reListUserInfo;
 			}
-			catch
+			catch(Exception ex)
 			{
-				return null;
+				Utility.WFExceptionHandler.Catch(ex);
+				throw;
 			}
 			finally
 			{

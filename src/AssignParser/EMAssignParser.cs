@@ -62,7 +62,7 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 for (int i = 0; i < userList.Count; i++)
                 {
                     // Throws inside the try if a user entry has no USER_ID or appointUserID is
-                    // null, and the method then returns null.
+                    // null, and the method then throws on.
                     if (appointUserID.Contains(((Hashtable)userList[i])["USER_ID"].ToString()))
                     {
                         // 当前用户，就是被送审的用户
@@ -77,11 +77,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 
                 return userList;
             }
-            catch
+            catch (Exception ex)
             {
-                // Any failure returns null rather than an empty list, so callers must check for
-                // null.
-                return null;
+                // Any failure is reported and thrown on.
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {
@@ -120,10 +120,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 }
                 return true;
             }
-            catch
+            catch (Exception ex)
             {
-                // An error, such as a null TransactorID, reports the step as not finished.
-                return false;
+                // An error, such as a null TransactorID, is reported and thrown on.
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {

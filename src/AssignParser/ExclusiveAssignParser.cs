@@ -69,11 +69,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 
                 return result;
             }
-            catch
+            catch (Exception ex)
             {
-                // On any failure this parser returns null, while the joint-signing parser returns
-                // an empty list. Callers must handle both results.
-                return null;
+                // Any failure is reported and thrown on, as in the other parsers.
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {

@@ -65,9 +65,10 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 
                 return userList;
             }
-            catch
+            catch (Exception ex)
             {
-                return null;
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {

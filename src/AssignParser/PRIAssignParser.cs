@@ -71,6 +71,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                         UserIDs = UserIDs + "," + paramName;
                 }
                 string curmaxPriorityUser = string.Empty;
+                // No candidate, no query: "IN()" is no SQL.
+                if (alTaskList.Count == 0)
+                {
+                    return alTaskList;
+                }
                 // TOP 1 with ORDER BY priority DESC picks a single highest-priority user; on a tie
                 // the database decides which one.
                 string sql = "SELECT TOP 1 * FROM Sys_users WHERE user_id IN(" + UserIDs +
@@ -97,11 +102,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 }
                 return alTaskList;
             }
-            catch
+            catch (System.Exception ex)
             {
-                // Any exception, including from the SQL, yields null rather than an empty list, so
-                // callers must check for null.
-                return null;
+                // Any exception, including from the SQL, is reported and thrown on.
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {

@@ -68,21 +68,24 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 }
 
                 // The TP rule's own expression holds THRESHOLD_TYPE and THRESHOLD_VALUE; without
-                // them this throws, and so returns null.
+                // them this throws.
                 Hashtable thresholdRule = RuleParseTools.ParseRuleExp(thresholdRuleExp);
 
                 string thresholdType = thresholdRule["THRESHOLD_TYPE"].ToString();//阈值类型
                 int thresholdValue = int.Parse(thresholdRule["THRESHOLD_VALUE"].ToString());//阈值 1,2
 
                 // Integer division rounds down, e.g. 50 percent of 5 candidates gives 250/100 = 2
-                // users.
+                // users, but never below one user.
                 if (thresholdType.Equals("percent"))
                 {
-                    thresholdValue = thresholdValue * userList.Count / 100;
+                    thresholdValue = Math.Max(1, thresholdValue * userList.Count / 100);
                 }
                 ArrayList users = new ArrayList();
-                // An empty candidate list produces "IN()", which fails and makes the method return
-                // null.
+                // No candidate, no query: "IN()" is no SQL.
+                if (userList.Count == 0)
+                {
+                    return userList;
+                }
                 string sql = @"SELECT TOP " + thresholdValue.ToString() + " * FROM Sys_users WHERE user_id IN(" + userIDs + ") ORDER BY priority DESC";
                 DataSet dsTrans = cSqlHelper.ExecuteDataset(principleTrans, CommandType.Text, sql, (IDbDataParameter[])userParams.ToArray(typeof(IDbDataParameter)));
                 foreach (DataRow dr in dsTrans.Tables[0].Rows)
@@ -105,9 +108,10 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 
                 return userList;
             }
-            catch
+            catch (Exception ex)
             {
-                return null;
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {

@@ -73,7 +73,7 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 					transactorIDList.Add((reListUserInfo[i] as Hashtable)["USER_ID"].ToString());
 
 					// Every candidate starts with a load of 0. A duplicate USER_ID makes Add
-					// throw, and the method then returns null.
+					// throw, and the method then throws on.
 					userInfo.Add((reListUserInfo[i] as Hashtable)["USER_ID"].ToString(), 0);
 				}
 				#endregion
@@ -82,7 +82,7 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 				Hashtable thresholdRule = RuleParseTools.ParseRuleExp(thresholdRuleExp);
 				string thresholdType = thresholdRule["THRESHOLD_TYPE"].ToString();
 				// THRESHOLD_TYPE and THRESHOLD_VALUE must both be present and the value must be an
-				// integer. Otherwise the method throws and returns null.
+				// integer. Otherwise the method throws.
 				int thresholdValue = int.Parse(thresholdRule["THRESHOLD_VALUE"].ToString());
 
 				if (thresholdType.Equals("percent"))
@@ -93,6 +93,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 				#endregion
 
 				#region Query all the Unsettled Task List
+				// No candidate, no query: "IN()" is no SQL.
+				if(reListUserInfo.Count==0)
+				{
+					return reListUserInfo;
+				}
 				string sql1 = "SELECT COUNT(*) AS CountTDWL,TransactorID FROM ActInstanceTaskTodoList " 
 						  + "WHERE TaskState=1 AND TransactorID IN("+ transactorString +") "
 						  + "GROUP BY TransactorID ORDER BY TransactorID";
@@ -157,8 +162,8 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
 			catch(Exception ex)
 			{
 				WFExceptionHandler.Catch(ex);
-				// Null on any failure. Callers must tell this apart from an empty candidate list.
-				return null;
+				// Any failure is thrown on, so it is not taken for an empty candidate list.
+				throw;
 			}
 			finally
 			{

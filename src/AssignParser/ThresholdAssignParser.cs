@@ -62,11 +62,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 }
                 return transactor;
             }
-            catch
+            catch (Exception ex)
             {
-                // Any error yields an empty list, which callers cannot tell apart from a step with
-                // no transactors.
-                return new ArrayList();
+                // A failure is reported and thrown on, not taken for a step with no transactors.
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {

@@ -78,12 +78,17 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                     transactorIdList.Add((alTransactor[i] as Hashtable)["USER_ID"].ToString());
 
                     // Hashtable.Add throws on a duplicate user ID; the catch below then makes the
-                    // whole call return null.
+                    // whole call throw.
                     htbInfo.Add((alTransactor[i] as Hashtable)["USER_ID"].ToString(), 0);
                 }
 
 
                 #region 获得代办办理人
+                // No candidate, no query: "IN()" is no SQL.
+                if (alTransactor.Count == 0)
+                {
+                    return alTransactor;
+                }
 
                 //获取办理人的待办工作量
                 string strTDGZL = "SELECT COUNT(*) AS CountTDWL,TransactorID FROM ActInstanceTaskTodoList " +
@@ -139,11 +144,11 @@ namespace Raltafen.Quarofen.WF.Engine.AssignParser
                 #endregion
                 return alTransactor;
             }
-            catch
+            catch (Exception ex)
             {
-                // Any failure, including an empty candidate list that makes "IN()" invalid SQL,
-                // gives null instead of an exception.
-                return null;
+                // Any failure is reported and thrown on.
+                Utility.WFExceptionHandler.Catch(ex);
+                throw;
             }
             finally
             {
