@@ -133,7 +133,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(new DateTime(2026, 1, 12, 10, 0, 0), limit.CountStepLimit(2, 2));
 
             Db.Exec("UPDATE ActSchemeStep SET AllowTime='10', AllowTimeUnit='小时' WHERE ActivitySchemeGuid=@p0 AND ActivityModelStepId=2", seed.Scheme);
-            Assert.Equal(new DateTime(2026, 1, 9, 12, 0, 0), limit.CountStepLimit(2, 2));
+            Assert.Equal(new DateTime(2026, 1, 9, 11, 0, 0), limit.CountStepLimit(2, 2)); // the pause's 7 + 8 + 8 working hours
         }
 
         [Fact]

@@ -189,6 +189,8 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             Assert.Equal(ConnectorType.Merge, new Definition.ModelConnector(seed.Model, 20).Type);
             Assert.Equal(new[] { 2, 7 }, Ids(new SchemeStep(seed.Model, seed.Scheme, 1).GetNext(DefinitionScope.OneLevel)));
             Assert.Equal(new[] { 1, 7 }, Ids(new ModelStep(seed.Model, 2).GetPrev(DefinitionScope.OneLevel)));
+            Seed loop = Seed.Through(7, "VoidStep").Rel(7, 7);
+            Assert.Equal(new[] { 2, 7 }, Ids(new SchemeStep(loop.Model, loop.Scheme, 1).GetNext(DefinitionScope.OneLevel)));
         }
 
         [Fact]

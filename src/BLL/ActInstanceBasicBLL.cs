@@ -36,18 +36,9 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
                 sql.AddFieldValue("CurState", curState);
                 sql.ExecuteNonQuery();
 
-                // Takes the highest ActivityInstanceID as the new ID. For example, if rows 41 and
-                // 42 exist after this insert, it returns 42. A concurrent insert in another
-                // session could make this return a different row's ID.
-                ISelectDataSourceFace sqlSel = new SelectSQL();
-                sqlSel.Transaction = trans;
-                sqlSel.SelectFromTable(priTableName);
-                sqlSel.SelectColumn("ActivityInstanceID");
-                sqlSel.Top = 1;
-                sqlSel.AddOrderBy("ActivityInstanceID", Sort.Descending);
-                // The cast assumes the column holds an int; any other type throws and falls into
-                // the catch.
-                insID = (int)sqlSel.ExecuteScalar();
+                // Takes the ID this insert made in this session, so a concurrent insert in another
+                // session can't be taken for it.
+                insID = Convert.ToInt32(cSqlHelper.ExecuteDataset(trans, CommandType.Text, "SELECT SCOPE_IDENTITY()").Tables[0].Rows[0][0]);
                 return insID;
             }
             catch (Exception ex)

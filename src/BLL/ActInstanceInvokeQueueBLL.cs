@@ -36,9 +36,9 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
 			}
 			catch(Exception ex)
 			{
-				// Insert errors are handled and not rethrown, so callers cannot tell whether the
-				// row was written.
+				// Insert errors are reported and thrown on, so no caller goes on without the row.
 				WFExceptionHandler.Catch(ex);
+				throw;
 			}
 		}
 		public static IList SelectByChildID(int childInstanceID)
@@ -63,9 +63,9 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
 			}
 			catch( Exception ex )
 			{
+				// An error is reported and thrown on, so it is not taken for no rows.
 				WFExceptionHandler.Catch( ex );
-				// On any error an empty list is returned, just as when no rows match.
-				return new ArrayList();
+				throw;
 			}
 		}
 		public static IList SelectByParentID(int parentInstanceID)

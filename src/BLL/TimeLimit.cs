@@ -317,10 +317,8 @@ namespace Raltafen.Quarofen.WF.Engine.BLL
 		private void JoinQueue(DateTime startTime,DateTime endTime)
 		{
 			Hashtable hashTable = new Hashtable();
-			// Both ends are cut to whole dates, so pause periods merge and count by day. The round
-			// trip through a short date string depends on the current culture's date format.
-			startTime = System.DateTime.Parse(startTime.ToShortDateString());
-			endTime = System.DateTime.Parse(endTime.ToShortDateString());
+			// Both ends keep their time of day, so the hour lag of a pause is its own; the day lag
+			// counts by date either way.
 			if (priQueue.Count==0)
 			{
 				hashTable.Add("START",startTime);

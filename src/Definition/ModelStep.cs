@@ -124,8 +124,11 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 					ModelStep ms = new ModelStep(this.modelGuid, 
 											  Converter.ToInt32(dr["ActivityModelStepId"]));
 					//如果rel表定义的前续步骤是公共步骤，则继续递归
-					if(ms.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep")
+					// The void step is added before the walk goes through it, so a cycle of void
+					// steps ends.
+					if(ms.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep" && prevs[modelGuid, ms.StepID] == null)
 					{
+						prevs.Add(ms);
 						GetPrev(ms.StepID, prevs, scope);
 					}
 					//这里是为了避免重复
@@ -186,8 +189,9 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 					ModelStep ms = new ModelStep(this.modelGuid, 
 											     Converter.ToInt32(dr["ActivityModelStepId"]));
 					//如果rel表定义的后续步骤是公共步骤，则继续递归
-					if(ms.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep")
+					if(ms.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep" && nexts[modelGuid, ms.StepID] == null)
 					{
+						nexts.Add(ms);
 						GetNext(ms.StepID, nexts, scope);
 					}
 					//这里是为了避免重复

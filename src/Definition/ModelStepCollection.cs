@@ -60,10 +60,9 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
                 ModelStepCollection models = new ModelStepCollection();
                 foreach (ModelStep e in steps)
                 {
-                    // Compares action types case-insensitively. The modelGuid argument is never
-                    // tested, so steps of every model with that action type are returned. A null
-                    // actionType or ActionType throws.
-                    if (e.MdlStepInfo.ActionType.ToLower().Equals(actionType.ToLower()))
+                    // Compares action types case-insensitively, among the steps of the given
+                    // model. A null actionType or ActionType throws.
+                    if (e.ModelGuid == modelGuid && e.MdlStepInfo.ActionType.ToLower().Equals(actionType.ToLower()))
                     {
                         models.Add(e);
                     }

@@ -149,9 +149,10 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 				{
 					SchemeStep nextItem = new SchemeStep(modelGuid, schemeGuid,Converter.ToInt32(dr["ActivityModelStepId"])); 
                     // A voidstep is recursed through so the steps after it are collected too; it
-                    // is still added itself by the check below.
-                    if (nextItem.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep")
+                    // is added itself first, so a cycle of voidsteps ends.
+                    if (nextItem.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep" && nexts[schemeGuid, nextItem.StepID] == null)
 					{
+						nexts.Add(nextItem);
 						GetNext(nextItem.StepID, nexts, scope);
 					}
 	                // The check on scheme guid and step id keeps a step from being added twice and
@@ -211,8 +212,9 @@ namespace Raltafen.Quarofen.WF.Engine.Definition
 				foreach(DataRow dr in ds.Tables[0].Rows)
 				{
                     SchemeStep prevItem = new SchemeStep(modelGuid, schemeGuid, Converter.ToInt32(dr["ActivityModelStepId"])); 
-                    if (prevItem.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep")
+                    if (prevItem.MdlStepInfo.ActionType.Trim().ToLower() == "voidstep" && prevs[schemeGuid, prevItem.StepID] == null)
 					{
+						prevs.Add(prevItem);
 						GetPrev(prevItem.StepID, prevs, scope);
 					}
 	                if (prevs[schemeGuid, prevItem.StepID] == null)

@@ -130,7 +130,7 @@ namespace Raltafen.Quarofen.WF.Engine.Runtime
 				{
 					int nStepId=Converter.ToInt32(dr["ActivityModelStepId"]);
                     ISelectDataSourceFace sqlSelect1 = new SelectSQL();
-                    sqlSelect1.DataBaseAlias = DataSource.DS_MODEL;
+                    sqlSelect1.DataBaseAlias = DataSource.DS_INSTANCE;
                     sqlSelect1.SelectFromTable("ActInstanceTaskBatch");
                     sqlSelect1.AddWhere("ActivityInstanceID", instanceId);
                     sqlSelect1.AddWhere("ActivityModelStepId", nStepId);

@@ -154,12 +154,13 @@ namespace Raltafen.Quarofen.DAL
 
         /// <summary>
         /// Turns the SQL-Server-only forms into MariaDB's: TOP n, GETDATE(), DATEDIFF(day,a,b),
-        /// and three-part names db.dbo.table.
+        /// SCOPE_IDENTITY(), and three-part names db.dbo.table.
         /// </summary>
         internal static string Translate(string sql)
         {
             sql = Regex.Replace(sql, @"\b\w+\.dbo\.", "", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"GETDATE\(\)", "NOW()", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"SCOPE_IDENTITY\(\)", "LAST_INSERT_ID()", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"DATEDIFF\(\s*day\s*,\s*([^,()]+)\s*,\s*([^,()]+(?:\(\))?)\s*\)",
                 "DATEDIFF($2,$1)", RegexOptions.IgnoreCase);
             Match top = Regex.Match(sql, @"^(\s*SELECT\s+)TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
