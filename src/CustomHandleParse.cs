@@ -51,8 +51,8 @@ namespace Raltafen.Quarofen.WF.Engine
 							for(int j = 0; j < paramList.Count; j++)
 							{
 								// Joins parameters as key=value pairs with '&'. For keys A and B
-								// it yields "A=1&B=2". Values are appended as returned, not
-								// URL-encoded.
+								// it yields "A=1&B=2". Values are URL-encoded, so '&', '=' or a
+								// space in a value stays in that value.
 								if(strParam.Length > 0)
 								{
                                     strParam += "&";
@@ -66,7 +66,7 @@ namespace Raltafen.Quarofen.WF.Engine
 								scriptHost.ExtUserID = curUserID;
 								struHostReturn props = scriptHost.ExpressionRun(((ActSchemeStepCHdlParam)paramList[j]).ValueType,
 									((ActSchemeStepCHdlParam)paramList[j]).ValueExp);
-								strParam += "=" + props.RtnValue.ToString();
+								strParam += "=" + Uri.EscapeDataString(props.RtnValue.ToString());
 							}
 							ExterAdapter.CallAspxPin(actSchemeStepCHdl.InvokeAddress,strParam); 
 
@@ -81,11 +81,12 @@ namespace Raltafen.Quarofen.WF.Engine
 				}
 
 			}
-			catch
+			catch (Exception ex)
 			{
-				// Every failure, including a failed external call, is swallowed, so the step
-				// proceeds as if the hook ran.
-				return; 
+				// A failure of the hook is reported and thrown on, so the step does not proceed as
+				// if the hook ran.
+				WFExceptionHandler.Catch(ex);
+				throw;
 			}
 			finally
 			{
@@ -134,7 +135,7 @@ namespace Raltafen.Quarofen.WF.Engine
 								scriptHost.ExtUserID = curUserID;
 								struHostReturn props = scriptHost.ExpressionRun(((ActSchemeStepCHdlParam)paramList[j]).ValueType,
 									((ActSchemeStepCHdlParam)paramList[j]).ValueExp);
-								strParam += "=" + props.RtnValue.ToString();
+								strParam += "=" + Uri.EscapeDataString(props.RtnValue.ToString());
 							}
 							ExterAdapter.CallAspxPin(actSchemeStepCHdl.InvokeAddress,strParam); 
 
@@ -149,10 +150,11 @@ namespace Raltafen.Quarofen.WF.Engine
 				}
 
 			}
-			catch
+			catch (Exception ex)
 			{
-				// Failures are swallowed here too, and the finally block still commits.
-				return; 
+				// Failures are reported and thrown on here too.
+				WFExceptionHandler.Catch(ex);
+				throw;
 			}
 			finally
 			{

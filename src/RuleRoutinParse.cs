@@ -48,9 +48,12 @@ namespace Raltafen.Quarofen.WF.Engine
                 // Every recursion level takes its own model transaction and commits it in finally,
                 // even on the path that has already rolled back.
                 return allPrev;
-            }catch{
+            }catch(Exception e){
+                // A failed search is reported and thrown on, so no caller judges a merge on a
+                // partial list.
+                WFExceptionHandler.Catch(e);
                 cSqlHelper.RollbackTrans(localtran);
-                return null;
+                throw;
             }
             finally{
                 cSqlHelper.CommitTrans(localtran);
@@ -214,11 +217,12 @@ namespace Raltafen.Quarofen.WF.Engine
                 }
                 return out_nextSteps;
             }
-            catch
+            catch(Exception e)
             {
-                // Any failure, including a non-numeric id or a missing row, gives null instead of
-                // a list, so callers must check for null.
-                return null;
+                // Any failure, including a non-numeric id or a missing row, is reported and
+                // thrown on.
+                WFExceptionHandler.Catch(e);
+                throw;
             }
             finally
             {
@@ -253,8 +257,8 @@ namespace Raltafen.Quarofen.WF.Engine
                     cScriptHost myHost = new cScriptHost();
                     myHost.ExtFormXML = formXML;
                     struHostReturn myReturn = myHost.ScriptRun(ruleExp); 
-                    // The script must return a bool; any other result throws and the method
-                    // returns null.
+                    // The script must return a bool; any other result throws, and the method
+                    // reports it and throws it on.
                     bool boolResult = (bool)myReturn.RtnValue;
                     if  (boolResult) 
                     {
@@ -294,9 +298,10 @@ namespace Raltafen.Quarofen.WF.Engine
                 }
                 return nextStepsByCustomRule;
             }
-            catch
+            catch(Exception e)
             {
-                return null;
+                WFExceptionHandler.Catch(e);
+                throw;
             }
             finally
             {

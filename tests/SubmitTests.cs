@@ -141,9 +141,9 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
                 RecordingHost host = new RecordingHost();
                 int inst = Start(seed, host);
 
-                Submit(host, inst, 1, "u1", "<form><amount>7</amount></form>");
+                Submit(host, inst, 1, "u1", "<form><amount>7 &amp; 8</amount></form>");
 
-                Assert.Equal(new[] { "/after?who=u1:7", "/auto?inst=" + inst, "/before?n=2" }, page.Received.OrderBy(r => r));
+                Assert.Equal(new[] { "/after?who=u1%3A7%20%26%208", "/auto?inst=" + inst, "/before?n=2" }, page.Received.OrderBy(r => r));
                 Assert.Equal(1, OpenTask(inst, BatchOf(inst, 2), "u2"));
 
                 Submit(host, inst, BatchOf(inst, 2), "u2");

@@ -107,8 +107,7 @@ namespace Raltafen.Quarofen.WF.Engine.RoutinRouter
 				for(int i=0; i<priSideSteps.Count; i++)
 				{
 					ActivityModelStepsInfo tmpSmnt = priSideSteps[i] as ActivityModelStepsInfo;
-					// Only the pretreatment branch trims ActionName before matching, so " autostep
-					// " is an auto step here but not in the other branch.
+					// Both branches trim ActionName before matching, so " autostep " is an auto step.
 					switch(tmpSmnt.ActionName.Trim().ToLower())
 					{
 						case "voidstep": break;
@@ -138,7 +137,7 @@ namespace Raltafen.Quarofen.WF.Engine.RoutinRouter
 					ActivityModelStepsInfo tmpSmnt = priSideSteps[i] as ActivityModelStepsInfo;
 					// appointStepID holds ids as strings, so step 12 matches "12" and not a boxed
 					// int 12.
-					if(appointStepID.Contains(tmpSmnt.ActivityModelStepId.ToString()) || tmpSmnt.ActionName.ToLower().Equals("autostep"))
+					if(appointStepID.Contains(tmpSmnt.ActivityModelStepId.ToString()) || tmpSmnt.ActionName.Trim().ToLower().Equals("autostep"))
 					{
 						normalSteps.Add(tmpSmnt);
 					}	

@@ -47,12 +47,13 @@ namespace Raltafen.Quarofen.WF.Engine.RoutinRouter {
 				// get only this step's ancestors.
 				return allPrev;
 			}
-			catch
+			catch(Exception ex)
 			{
-				// On any failure the result is null and the error is swallowed; the finally block
-				// then still runs its commit.
+				// A failure is reported and thrown on, so no caller goes on with a partial list;
+				// the finally block then still runs its commit.
+				Utility.WFExceptionHandler.Catch(ex);
 				cSqlHelper.RollbackTrans(trans);
-				return null;
+				throw;
 			}
 			finally
 			{

@@ -138,10 +138,10 @@ namespace Raltafen.Quarofen.WF.Engine.RoutinRouter
 			}
 			catch(Exception ex)
 			{
-				// After an exception the partial list is returned, so a failure part-way through
-				// can route to only some of the steps.
+				// A failure part-way through is reported and thrown on, so the flow is not routed
+				// to only some of the steps.
 				WFExceptionHandler.Catch(ex);
-				return list;
+				throw;
 			}
 		}
 
