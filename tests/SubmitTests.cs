@@ -134,7 +134,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
             {
                 Seed seed = Seed.Through(8, "AutoStep");
                 Db.Exec("INSERT INTO ActSchemeStepAuto (ActivitySchemeGuid, ActivityModelStepId, InvokeType, InvokeAddress, IsVisible) VALUES (@p0, 8, 'ASPX', @p1, 0)", seed.Scheme, page.Url + "auto");
-                Db.Exec("INSERT INTO ActSchemeStepAutoParam (ActivitySchemeGuid, ActivityModelStepId, KeyName, ValueType, ValueExp) VALUES (@p0, 8, 'inst', 'string', 'instanceId')", seed.Scheme);
+                Db.Exec("INSERT INTO ActSchemeStepAutoParam (ActivitySchemeGuid, ActivityModelStepId, KeyName, ValueType, ValueExp) VALUES (@p0, 8, 'inst', 'string', 'instanceId + \" x\"')", seed.Scheme);
                 Db.Exec("INSERT INTO ActSchemeStepCHdl (ActivitySchemeGuid, ActivityModelStepId, EventType, InvokeType, InvokeAddress) VALUES (@p0, 1, 'ExeAfter', 'ASPX', @p1), (@p0, 2, 'ExeBefore', 'ASPX', @p2)",
                     seed.Scheme, page.Url + "after", page.Url + "before");
                 Db.Exec("INSERT INTO ActSchemeStepCHdlParam (ActivitySchemeGuid, ActivityModelStepId, EventType, KeyName, ValueType, ValueExp) VALUES (@p0, 1, 'ExeAfter', 'who', 'string', 'userId + \":\" + form.amount'), (@p0, 2, 'ExeBefore', 'n', 'number', '1 + 1')", seed.Scheme);
@@ -143,7 +143,7 @@ namespace Raltafen.Quarofen.WF.Engine.Tests
 
                 Submit(host, inst, 1, "u1", "<form><amount>7 &amp; 8</amount></form>");
 
-                Assert.Equal(new[] { "/after?who=u1%3A7%20%26%208", "/auto?inst=" + inst, "/before?n=2" }, page.Received.OrderBy(r => r));
+                Assert.Equal(new[] { "/after?who=u1%3A7%20%26%208", "/auto?inst=" + inst + "%20x", "/before?n=2" }, page.Received.OrderBy(r => r));
                 Assert.Equal(1, OpenTask(inst, BatchOf(inst, 2), "u2"));
 
                 Submit(host, inst, BatchOf(inst, 2), "u2");

@@ -62,7 +62,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 
         /// <summary>
         /// Returns the ids from StepDriver.StartupStep, whose first element becomes the task batch
-        /// id in the StepStartup event. Returns an empty array on any failure.
+        /// id in the StepStartup event. A failure is reported and thrown on.
         /// </summary>
         public int[] StartupStep(int modelStepID, IList bornList)
         {
@@ -91,7 +91,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
                             string strUrl = string.Empty;
                             // Builds a query string of the form key=value joined by "&". With
                             // params A and B evaluating to 1 and x, it becomes "A=1&B=x". Values
-                            // are appended as returned, without URL encoding.
+                            // are URL-encoded, so '&', '=' or a space stays in its value.
                             for (int i = 0; i < list2.Count; i++)
                             {
                                 if (str6.Length != 0)
@@ -104,7 +104,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
                                 host.ExtFormXML = "";
                                 host.ExtInstanceID = this.priInstanceID;
                                 struHostReturn return2 = host.ExpressionRun((list2[i] as ActSchemeStepAutoParam).ValueType, (list2[i] as ActSchemeStepAutoParam).ValueExp);
-                                str6 = str6 + "=" + return2.RtnValue.ToString();
+                                str6 = str6 + "=" + Uri.EscapeDataString(return2.RtnValue.ToString());
                             }
                             strUrl = invokeAddress + "?" + str6;
                             // The page is called before the step is started, so a failing call
@@ -142,7 +142,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
             catch (Exception exception)
             {
                 WFExceptionHandler.Catch(exception);
-                return new int[0];
+                throw;
             }
             finally
             {
@@ -158,7 +158,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
         public ArrayList StartupTasks(int modelStepId, int taskBatchID, string curUserID, ArrayList appointUserID, bool isFirstStep, bool isSubmitCall, string formXml)
         {
             // Three separate transactions, one per database; all three are committed in finally,
-            // even after an exception.
+            // and after an exception the to-do entry is rolled back first and the error thrown on.
             IDbTransaction trans = cSqlHelper.GetTransByAlias(DataSource.DS_SCHEME);
             IDbTransaction transaction2 = cSqlHelper.GetTransByAlias(DataSource.DS_MODEL);
             IDbTransaction instTrans = cSqlHelper.GetTransByAlias(DataSource.DS_INSTANCE);
@@ -189,6 +189,8 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
             catch (Exception exception)
             {
                 WFExceptionHandler.Catch(exception);
+                cSqlHelper.RollbackTrans(instTrans);
+                throw;
             }
             finally
             {

@@ -66,8 +66,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 				Int32[] retStepIDs = StepDriver.StartupStep(new Guid(), taskBatchInfo2.ActivityModelStepId, basicInfo.ActivitySchemeGuid, queueInfo.ChildInstanceID);
 
 				int stepID = 0;
-				// StartupStep can return an empty array, so stepID stays 0 and tasks are started
-				// with batch 0.
+				// StartupStep gives the new batch or throws, so no task is started with batch 0.
 				if (retStepIDs.Length > 0)
 				{
 					stepID = retStepIDs[0];
@@ -342,7 +341,7 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 		public ArrayList StartupTasks(int modelStepId, int taskBatchID, String curUserID, ArrayList appointUserID, bool isFirstStep, bool isSubmitCall, string formXml)
 		{
 			// Transactions are opened before the batch check and committed in finally, even on the
-			// early return for batch 0.
+			// early return for batch 0; after a failure they are rolled back first.
 			IDbTransaction transactionInstance	= cSqlHelper.GetTransByAlias(DataSource.DS_INSTANCE);
 			IDbTransaction transactionScheme	= cSqlHelper.GetTransByAlias(DataSource.DS_SCHEME);
 			IDbTransaction transactionModel		= cSqlHelper.GetTransByAlias(DataSource.DS_MODEL);
@@ -426,6 +425,13 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 				return new ArrayList();
 				#endregion
 			}
+			catch
+			{
+				cSqlHelper.RollbackTrans(transactionInstance);
+				cSqlHelper.RollbackTrans(transactionScheme);
+				cSqlHelper.RollbackTrans(transactionModel);
+				throw;
+			}
 			finally
 			{
 				cSqlHelper.CommitTrans(transactionInstance);
@@ -478,13 +484,13 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 				OnTaskRemoved(arg);
 
 				IList list1 = Raltafen.Quarofen.WF.Engine.BLL.ActInstanceInvokeQueueBLL.SelectByParentBatchID(priInstanceID, taskBatchId);
-				// This return leaves the loop, so when no invoke queue row exists only the first
-				// task is revoked.
-				if (list1.Count == 0) return;
+				// With no invoke queue row or child instance the loop goes on, so every open task
+				// is revoked.
+				if (list1.Count == 0) continue;
 				Raltafen.Quarofen.WF.Engine.Entity.ActInstanceInvokeQueueInfo cInvokeQueueInfo = (Raltafen.Quarofen.WF.Engine.Entity.ActInstanceInvokeQueueInfo)list1[0];
 
 				IList list2 = Raltafen.Quarofen.WF.Engine.BLL.ActInstanceBasicBLL.SelectByInstanceID(cInvokeQueueInfo.ChildInstanceID);
-				if (list2.Count == 0) return;
+				if (list2.Count == 0) continue;
 				Raltafen.Quarofen.WF.Engine.Entity.ActInstanceBasicInfo basicInfo = (Raltafen.Quarofen.WF.Engine.Entity.ActInstanceBasicInfo)list2[0];
 				// Halting is skipped for a child already halted, so repeating a revoke does not
 				// halt twice.

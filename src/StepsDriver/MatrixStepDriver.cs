@@ -71,8 +71,8 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 				//回退启动步骤
 				int[] ba = StepDriver.StartupStep(Guid.Empty,batch1.ActivityModelStepId,instance1.ActivitySchemeGuid,queue.ChildInstanceID);
 				int modelStepId = 0;
-				// StartupStep may return no step. In that case 0 is passed on and also returned,
-				// which looks the same as the failure result.
+				// StartupStep gives the new batch or throws, and a throw ends in the failure result
+				// 0.
 				if(ba.Length > 0)
 				{
 					modelStepId = ba[0];

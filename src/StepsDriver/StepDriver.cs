@@ -50,8 +50,8 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
             // users of the new batch.
             ActInstanceTaskBatchInfo taskBatch = list[0] as ActInstanceTaskBatchInfo;
             int batchID = 0;
-            // Passes an empty model Guid to open a fresh batch for the step; if that fails,
-            // batchID stays 0.
+            // Passes an empty model Guid to open a fresh batch for the step; a failure there is
+            // thrown on, so no task is written under batch 0.
             int[] bids = StartupStep(System.Guid.Empty, modelStepID, schemeGuid, instanceID);
             if (bids.Length > 0)
             {
@@ -127,14 +127,14 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
             catch (Exception ex)
             {
                 WFExceptionHandler.Catch(ex);
-                // On failure this returns an empty array; callers such as RollBackToStep then fall
-                // back to batch 0.
-                return new int[] { };
+                // On failure the batch row is rolled back and the error thrown on, so no caller
+                // goes on with a half-written batch.
+                cSqlHelper.RollbackTrans(transaction);
+                throw;
             }
             finally
             {
-                // The commit sits in finally, so it runs after an exception as well as after
-                // success.
+                // The commit sits in finally; after a rollback it only closes the transaction.
                 cSqlHelper.CommitTrans(transaction);
             }
         }
@@ -257,9 +257,11 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 			catch(Exception ex)
 			{
 				WFExceptionHandler.Catch(ex);
-				// On failure this returns whatever list was built so far, and the finally block
-				// still commits both transactions.
-				return transactorList;
+				// On failure the to-do rows written so far are rolled back and the error thrown
+				// on, so no partial handler list is taken for the whole.
+				cSqlHelper.RollbackTrans(instanceTransaction);
+				cSqlHelper.RollbackTrans(schemeTransaction);
+				throw;
 			}
 			finally
 			{
@@ -328,6 +330,8 @@ namespace Raltafen.Quarofen.WF.Engine.StepsDriver
 			catch(Exception ex)
 			{
 				WFExceptionHandler.Catch(ex);
+				cSqlHelper.RollbackTrans(transaction);
+				throw;
 			}	
 			finally
 			{
